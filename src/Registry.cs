@@ -17,6 +17,10 @@ public class Registry
 	public static string TAG_ATTACHABLE = "Attachable";
 	public static string TAG_BREAKABLE = "Breakable";
 	
+	// physics layers, apart from 8, 12, 14 and 22, which the scripts use for other things
+	public static int wall_layer = 9;
+	public static int obstacle_layer = 10;
+	
 	// scene registry
 	public static string SCENE_MAIN_MENU 		= "mainMenu";
 	public static string SCENE_OPTIONS			= "options";

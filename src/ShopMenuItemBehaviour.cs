@@ -39,12 +39,12 @@ public class ShopMenuItemBehaviour : MenuItemBehaviour
 		float height = Screen.height;
 
 		//MUST DO THIS SINCE SCREEN DIMENSIONS ARE ONLY UPDATED EACH FRAME, SO WE CANT USE DEFINED WIDTHS!
-		if (aspectRatio > 1.6f)
+		if (GUIBehaviour.aspectRatio > 1.6f)
 		{
 			groupRect.width = width * 0.7f; 
 			groupRect.height = height * 0.7f;	
 		}
-		else if (aspectRatio > 1.4f)
+		else if (GUIBehaviour.aspectRatio > 1.4f)
 		{
 			groupRect.width = width * 0.7f; 
 			groupRect.height = height * 0.65f;
