@@ -37,7 +37,7 @@ public class ConsentFormBehaviour : GUIBehaviour
 		if (GUI.Button(agreeRect, string.Empty))
 		{
 			SaveUtility.SaveAllowDataCollectionSetting(true);
-			Registry.analyics.EnableDataCollection(false);
+			Registry.analyics.DisableDataCollection();
 			Application.LoadLevel(nextScene);
 		}
 

@@ -109,14 +109,14 @@ public class DoorMultiSwitchBehaviour : DoorBehaviour {
 	}
 	
 	/// <summary>
-	/// A lever reset toggles again only while the count is still at or above the threshold after
-	/// lowering it.
+	/// As a release: for TOGGLE doors, every reset that leaves the count below the threshold toggles
+	/// again.
 	/// </summary>
 	public override void OnLeverReset()
 	{
 		numberOfSwitchesActivated--;
 		
-		if(numberOfSwitchesActivated >= numberofSwitchesToActivate)
+		if(numberOfSwitchesActivated < numberofSwitchesToActivate)
 		{
 			switch(lockAction)
 			{

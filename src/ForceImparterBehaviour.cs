@@ -63,13 +63,16 @@ public class ForceImparterBehaviour : MonoBehaviour {
 		if(fl != null)
 		{
 			listeners.Add(fl);
-			// A listener is always recorded, but it is notified and the pulse started only when
-			// enabled and a pulsor exists.
-			if(!disabled && pulsor != null)
+			// A listener is always recorded, but it is notified only when enabled; the pulse
+			// starts only when a pulsor exists.
+			if(!disabled)
 			{
 				fl.ForceStart(this);
-				pulsor.startPulsing();
-				pulsor.renderer.enabled = true;
+				if(pulsor != null)
+				{
+					pulsor.startPulsing();
+					pulsor.renderer.enabled = true;
+				}
 			}
 		}
 	}

@@ -263,11 +263,9 @@ public class HelpBubbleBehaviour : MonoBehaviour
                 case CONDITION.HOOK_ENTER_TRIGGER:
                     if (c.tag == Registry.TAG_HOOK)
                     {
-                        // With an empty hook, activation needs requireEmptyHook; otherwise nothing
-                        // happens, not even when both require flags are false.
                         if (Registry.hook.attachedObj == null)
                         {
-                            if (requireEmptyHook)
+                            if (requireEmptyHook || !requireObjectOnHook)
                             {
                                 TransitionIn();
                             }

@@ -161,8 +161,8 @@ public class LevelLoaderBehaviour : MonoBehaviour
 			return;
 		}
 		
-		// this is reached when we try to go to a selected level and we have just completed the last level of the week
-		if (currentLevel == Registry.currentLevelSet.Count-1)
+		// this is reached when we try to go past the last level of the week
+		if (levelIndex == Registry.currentLevelSet.Count)
 		{
 			Registry.weekCompleted = true;
 			Registry.inGameGui.QuitToWeekSelection();
@@ -279,6 +279,8 @@ public class LevelLoaderBehaviour : MonoBehaviour
 		Registry.soundManager.PlayMusic(settings.levelMusic);
 		Registry.SetControlMode(settings.playerControlMode);
 		Registry.trackingLostEffectEnabled = settings.trackingLostEffectEnabled;
+		Registry.dangleController.donutButtonEnabled = settings.donutButtonEnabled;
+		Registry.dangleController.paperWorkButtonEnabled = settings.paperWorkButtonEnabled;
 		if(settings.timeLevel)
 			startLevelTiming();
 		

@@ -194,6 +194,7 @@ public class Registry
 				break;
 			case CONTROL_MODE.DANGLE_DONUT:
 				hook.DisplayGUI();
+				dangleController.DisplayGUI();
 				break;
 			case CONTROL_MODE.HOLO_BOSS:
 				break;

@@ -61,9 +61,8 @@ public class TimedLeverBehaviour : LeverBehaviour
         base.TurnOn();
         Debug.Log("Turn this lever on");
         incrementBubble.Activate();
-        // Needs incrementTextures.Length to be greater than (int)onTime. With onTime 3 it reads
-        // index 3, so at least 4 textures.
-        incrementBubble.icon = incrementTextures[(int)onTime];
+        // The icon for the first second, as Update shows it: with onTime 3 it reads index 2.
+        incrementBubble.icon = incrementTextures[(int)onTime - 1];
         leverTimer.Start(onTime);
     }
 

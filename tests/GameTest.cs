@@ -28,7 +28,7 @@ public abstract class GameTest
 		}
 		foreach (KeyValuePair<FieldInfo, object> pair in launch)
 		{
-			if (pair.Value is IList) ((IList)pair.Value).Clear();
+			if (pair.Value is IList && !(pair.Value is Array)) ((IList)pair.Value).Clear(); // arrays are the scripts' tables
 			if (pair.Value is IDictionary) ((IDictionary)pair.Value).Clear();
 			if (!pair.Key.IsInitOnly) pair.Key.SetValue(null, pair.Value);
 		}

@@ -83,7 +83,8 @@ namespace UnityEngine
 				if (tMin > tMax) return false;
 			}
 			distance = tMin;
-			if (normal == Vector3.zero) normal = -ray.direction;
+			// a ray that starts inside a collider does not detect it, as in Unity
+			if (normal == Vector3.zero) return false;
 			return true;
 		}
 	}

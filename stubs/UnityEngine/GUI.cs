@@ -53,7 +53,7 @@ namespace UnityEngine
 		static List<GUIRecord> record = new List<GUIRecord>();
 		static readonly Stack<Vector2> groups = new Stack<Vector2>();
 		static Vector2 offset;
-		static bool clickTaken;
+		static int controls, hot = -1;
 		public static GUISkin skin;
 		public static Color color = Color.white;
 		public static int depth;
@@ -64,9 +64,16 @@ namespace UnityEngine
 			record = new List<GUIRecord>();
 			groups.Clear();
 			offset = Vector2.zero;
-			clickTaken = false;
+			controls = 0;
+			Vector2 p;
+			if (Began(out p)) hot = -1;
 		}
-		internal static void EndPass() { lastRecord = record; }
+		internal static void EndPass()
+		{
+			lastRecord = record;
+			Vector2 p;
+			if (Released(out p)) hot = -1;
+		}
 
 		static Rect OnScreen(Rect r) { return new Rect(r.x + offset.x, r.y + offset.y, r.width, r.height); }
 		static void Record(string kind, Rect r, string text)
@@ -81,6 +88,19 @@ namespace UnityEngine
 			p = Vector2.zero;
 			if (Input.GetMouseButtonUp(0)) { p = new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y); return true; }
 			if (Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Ended)
+			{
+				Vector2 t = Input.GetTouch(0).position;
+				p = new Vector2(t.x, Screen.height - t.y);
+				return true;
+			}
+			return false;
+		}
+		// the pointer in GUI coordinates, when a press starts this frame
+		static bool Began(out Vector2 p)
+		{
+			p = Vector2.zero;
+			if (Input.GetMouseButtonDown(0)) { p = new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y); return true; }
+			if (Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Began)
 			{
 				Vector2 t = Input.GetTouch(0).position;
 				p = new Vector2(t.x, Screen.height - t.y);
@@ -128,12 +148,16 @@ namespace UnityEngine
 		public static bool Button(Rect position, Texture image) { return Button(position, Name(image), "Button"); }
 		public static bool Button(Rect position, Texture image, GUIStyle style) { return Button(position, Name(image), "Button"); }
 		public static bool Button(Rect position, GUIContent content) { return Button(position, content.text ?? Name(content.image), "Button"); }
+		// As Unity's: the first button drawn under a press takes it (its place in the pass is its id),
+		// and returns true in the pass in which that press ends over it.
 		static bool Button(Rect position, string text, string kind)
 		{
 			Record(kind, position, text);
+			int id = controls++;
 			Vector2 p;
-			if (clickTaken || !enabled || !Released(out p) || !OnScreen(position).Contains(p)) return false;
-			clickTaken = true;
+			if (hot < 0 && enabled && Began(out p) && OnScreen(position).Contains(p)) hot = id;
+			if (hot != id || !enabled || !Released(out p) || !OnScreen(position).Contains(p)) return false;
+			hot = -1;
 			return true;
 		}
 
