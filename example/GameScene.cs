@@ -127,7 +127,10 @@ public static class GameScene
 
 		// the rod with its line; the hook is the line's hook lure
 		GameObject rod = Obj("FishingRod", null, go => go.transform.position = new Vector3(0, 6, 0), typeof(MeshRenderer));
-		GameObject indicator = Obj("InfluenceIndicator", null, null, typeof(MeshRenderer), typeof(InfluenceAreaIndicatorBehaviour));
+		GameObject indicator = Obj("InfluenceIndicator", null, go => {
+			InfluenceAreaIndicatorBehaviour i = go.GetComponent<InfluenceAreaIndicatorBehaviour>();
+			i.colorAttractor = Color.green; i.colorRepulsor = Color.red; i.colorNeutral = Color.white;
+		}, typeof(MeshRenderer), typeof(InfluenceAreaIndicatorBehaviour));
 		GameObject hook = Obj("Hook", null, go => {
 			go.tag = Registry.TAG_HOOK; go.layer = 14;
 			go.GetComponent<Rigidbody>().isKinematic = true;
@@ -195,6 +198,7 @@ public static class GameScene
 			NerdBehaviour n = go.GetComponent<NerdBehaviour>();
 			n.type = NerdBehaviour.NERD_TYPE.BLUE;
 			n.indicatorObject = Obj("indicator", go.transform, null, typeof(MeshRenderer));
+			n.flames = new[] { Obj("flames", go.transform, f => f.GetComponent<ParticleEmitter>().emit = false, typeof(ParticleEmitter)).GetComponent<ParticleEmitter>() };
 			n.victorySoundName = "NerdVictory"; n.stunnedSoundName = "NerdStunned";
 			n.hopInChairSoundName = "NerdHop"; n.flipOutOfChairSoundName = "NerdFlip";
 			n.soundAttractedNames = new[] { "NerdAttracted" }; n.soundRepelledNames = new[] { "NerdRepelled" }; n.soundPantingNames = new[] { "NerdPanting" };

@@ -37,7 +37,7 @@ public class ConsentFormBehaviour : GUIBehaviour
 		if (GUI.Button(agreeRect, string.Empty))
 		{
 			SaveUtility.SaveAllowDataCollectionSetting(true);
-			Registry.analyics.DisableDataCollection();
+			Registry.analyics.EnableDataCollection(false);
 			Application.LoadLevel(nextScene);
 		}
 

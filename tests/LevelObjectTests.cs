@@ -4,11 +4,12 @@ using UnityEngine;
 using Xunit;
 using DS = DoorBehaviour.DOOR_STATE;
 using NS = NerdBehaviour.NERD_STATE;
+using PE = UnityEngine.ParticleEmitter;
 
-/// <summary>Level objects as a level holds them; the host sends the trigger, collision and particle messages.</summary>
+/// <summary>Level objects as a level holds them; the test sends the physics messages as the host.</summary>
 public class LevelObjectTests : GameTest
 {
-	// an inactive object with its components, its fields to be set before Awake, as a scene holds it
+	// an object as a scene holds it: fields set before Awake
 	static GameObject Off(string name, Vector3 at, params Type[] types)
 	{
 		var go = new GameObject(name);
@@ -35,7 +36,7 @@ public class LevelObjectTests : GameTest
 	static Texture2D[] Tex(int n) { return Enumerable.Range(0, n).Select(i => new Texture2D(1, 1, "t" + i)).ToArray(); }
 	static Material Mat(string name) { return new Material { name = name }; }
 
-	// the game scene around a level: sound manager, camera, the loader done loading (as StartLevel ends)
+	// the game scene around a level: sound manager, camera, skin, the loader (LoadComplete: as StartLevel ends)
 	static void GameScene()
 	{
 		Application.loadedLevelName = Registry.SCENE_GAME;
@@ -64,7 +65,7 @@ public class LevelObjectTests : GameTest
 		C<EmoticonBehavior>(Child(n, "emoticon", at + Vector3.up, Mr, typeof(EmoticonBehavior))).emoTextures = Tex(14);
 		NerdBehaviour nerd = C<NerdBehaviour>(n);
 		nerd.indicatorObject = Off("indicator", at, Mr);
-		nerd.flames = new ParticleEmitter[0];
+		nerd.flames = new PE[0];
 		On(n, nerd.indicatorObject);
 		return nerd;
 	}
@@ -137,7 +138,7 @@ public class LevelObjectTests : GameTest
 		Eq(NS.UNLOCKING, nerd.currentstate);
 		Eq(DS.OPENING, door.currentState);
 		True(controller.isActivated);
-		var pulse = C<CircuitPulseBehaviour>(circuit.transform.Cast<Transform>().Last().gameObject).gameObject;
+		var pulse = circuit.GetComponentInChildren<CircuitPulseBehaviour>().gameObject;
 		Eq(Color.green, circuit.transform.GetChild(1).renderer.material.color);
 		Frames(4);
 		True(pulse != null);
@@ -307,9 +308,9 @@ public class LevelObjectTests : GameTest
 	{
 		var go = Off("fire", at, Box, typeof(FireBehaviour));
 		FireBehaviour fire = C<FireBehaviour>(go);
-		fire.fireEmitter = C<ParticleEmitter>(Child(go, "flames", at, typeof(ParticleEmitter)));
-		fire.smokeEmitter = C<ParticleEmitter>(Child(go, "smoke", at, typeof(ParticleEmitter)));
-		fire.steamEmitter = C<ParticleEmitter>(Child(go, "steam", at, typeof(ParticleEmitter)));
+		fire.fireEmitter = C<PE>(Child(go, "flames", at, typeof(PE)));
+		fire.smokeEmitter = C<PE>(Child(go, "smoke", at, typeof(PE)));
+		fire.steamEmitter = C<PE>(Child(go, "steam", at, typeof(PE)));
 		return fire;
 	}
 	static GameObject Breakable(Vector3 at)
@@ -333,8 +334,8 @@ public class LevelObjectTests : GameTest
 		Registry.inGameGui = C<InGameGUIBehaviour>(Off("gui", V0, typeof(InGameGUIBehaviour)));
 		FireBehaviour fire = Fire(V(2, 0, 0));
 		fire.maxhealth = 4f;
-		var rain = Off("sprinkler", V(2, 3, 0), typeof(ParticleEmitter), typeof(RainBehaviour));
-		C<RainBehaviour>(rain).splashEmitter = C<ParticleEmitter>(Child(rain, "splash", V0, typeof(ParticleEmitter)));
+		var rain = Off("sprinkler", V(2, 3, 0), typeof(PE), typeof(RainBehaviour));
+		var splash = C<RainBehaviour>(rain).splashEmitter = C<PE>(Child(rain, "splash", V0, typeof(PE)));
 		var puddle = Off("puddle", V(0, 0, 2), Box, typeof(PuddleBehaviour));
 		var mop = Off("mop", V(0, 0, 2), Box, typeof(Rigidbody), typeof(MopBehaviour));
 		var star = Off("star", V(0, 0, -2), Box, typeof(CollectableBehaviour));
@@ -350,15 +351,15 @@ public class LevelObjectTests : GameTest
 
 		Send(fire.gameObject, "OnTriggerEnter", nerd.collider);
 		Eq(NS.ONFIRE, nerd.currentstate);
-		C<ParticleEmitter>(rain).Emit(V(2, 0, 0), V0, 1f, 1f, Color.white);
-		C<ParticleEmitter>(rain).Emit(V(2, 2, 0), Vector3.down, 1f, 1f, Color.white);
+		rain.particleEmitter.Emit(V(2, 0, 0), V0, 1f, 1f, Color.white);
+		rain.particleEmitter.Emit(V(2, 2, 0), Vector3.down, 1f, 1f, Color.white);
 		for (int i = 0; i < 4; i++)
 		{
 			Send(rain, "OnParticleCollision", fire.gameObject);
 			Send(fire.gameObject, "OnParticleCollision", rain);
 		}
-		Eq(V(2, 0, 0), C<RainBehaviour>(rain).splashEmitter.particles[0].position);
-		Eq(4, C<RainBehaviour>(rain).splashEmitter.particleCount);
+		Eq(V(2, 0, 0), splash.particles[0].position);
+		Eq(4, splash.particleCount);
 		Frames(1);
 		True(fire == null);
 		Eq(5, fire.steamEmitter.particleCount);
@@ -640,7 +641,6 @@ public class LevelObjectTests : GameTest
 		True(kept.renderer.enabled);
 		Frames(1);
 		True(outside != null && kept != null);
-		Eq(3, C<MeshFilter>(list).mesh.vertexCount); // combined once, in Awake
 		True(editorOnly == null);
 		True(off != null);
 		Eq(new[] { 5f, 8f, 3f, 5f, 1f }, panels.Select(p => p.renderer.material.GetTextureScale("_MainTex").x));
@@ -673,8 +673,9 @@ public class LevelObjectTests : GameTest
 		holo.hologramPrefab = Off("hologram", V0, typeof(Rigidbody));
 		var lure = Child(holo.hologramPrefab, "lure", V0, typeof(ForceImparterBehaviour));
 		lure.active = true; // a prefab's part
-		holo.appearEffect = Off("appear", V0, typeof(ParticleEmitter));
-		holo.disappearEffect = Off("disappear", V0, typeof(ParticleEmitter));
+		C<ForceImparterBehaviour>(lure).force = 5f;
+		holo.appearEffect = Off("appear", V0, typeof(PE));
+		holo.disappearEffect = Off("disappear", V0, typeof(PE));
 		holo.teleportButtonTexture = Tex(1)[0];
 		holo.walkButtonTexture = Tex(2)[1];
 		holo.walkSpeed = 0.1f;

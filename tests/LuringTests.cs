@@ -42,8 +42,6 @@ public class LuringTests : GameTest
 		Host.RegisterScene(level, () => {
 			GameObject root = GameScene.BuildLevel(level);
 			Transform t = root.transform;
-			NerdBehaviour nerd = root.GetComponentInChildren<NerdBehaviour>();
-			nerd.flames = new[] { Child(nerd.transform, "flames", Vector3.zero, null, typeof(ParticleEmitter)).GetComponent<ParticleEmitter>() };
 			SimpleGoalBehaviour desk = root.GetComponentInChildren<SimpleGoalBehaviour>();
 			desk.glowBox = Glow(desk.gameObject);
 			GameScene.BuildNerd(t, new Vector3(-3, 0, 4)).name = "Nerd2";
@@ -55,10 +53,6 @@ public class LuringTests : GameTest
 		Registry.levelSceneNameToBeLoaded = level;
 		Application.LoadLevel(Registry.SCENE_GAME);
 		Host.Run(2.6f, DT);
-		// the clips and colours these scripts name, as the inspector holds them
-		foreach (string s in new[] { "HookTiny", "HookDrop", "Gameboy2" }) Registry.soundManager.audioLibrary[s] = new AudioClip(s, 1f);
-		InfluenceAreaIndicatorBehaviour ind = Registry.hook.influenceIndicator;
-		ind.colorAttractor = Color.green; ind.colorRepulsor = Color.red; ind.colorNeutral = Color.white;
 	}
 
 	static GameObject Obj(string name) { return GameObject.Find(name); }
