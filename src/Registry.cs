@@ -205,9 +205,7 @@ public class Registry
 	
 	public static string GetCurrentLevelName()
 	{
-		// Indexed by the week index, not the level index; currentLevelSet must hold at least
-		// selectedWeekIndex + 1 entries.
-		return currentLevelSet[selectedWeekIndex].levelSceneName;
+		return currentLevelSet[selectedLevelIndex].levelSceneName;
 	}
 	
 	/// <summary>

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -39,12 +38,12 @@ public class MenuTests : GameTest
 	}
 
 	// A draggable menu scene with its lock and items.
-	static DraggableSelectionMenuBehaviour Menu(Registry.STORED_VARIABLE_TYPE stored, Type lockType, params MenuItemBehaviour[] items)
+	static DraggableSelectionMenuBehaviour Menu(string back, Registry.STORED_VARIABLE_TYPE stored, Type lockType, params MenuItemBehaviour[] items)
 	{
 		return Obj<DraggableSelectionMenuBehaviour>("Menu", m => {
 			m.skin = Skin();
 			m.background = Tex("menuBg"); m.backButton = Tex("back"); m.sliderIconTexture = Tex("icon"); m.loadingTexture = Tex("loading");
-			m.storedIndexType = stored;
+			m.storedIndexType = stored; m.backSceneName = back;
 			m.menuXOffset = 0.2f; m.menuYOffset = 0.1f; m.menuXSpacing = 0.05f;
 			m.menuItems.AddRange(items);
 		}, lockType == null ? new Type[0] : new[] { lockType });
@@ -52,7 +51,7 @@ public class MenuTests : GameTest
 
 	static DraggableSelectionMenuBehaviour Weeks()
 	{
-		return Menu(Registry.STORED_VARIABLE_TYPE.WEEK_INDEX, typeof(WeekLockBehaviour), Enumerable.Range(1, 3).Select(w => (MenuItemBehaviour)Obj<WeekMenuItemBehaviour>("Week" + w, c => {
+		return Menu("mainMenu", Registry.STORED_VARIABLE_TYPE.WEEK_INDEX, typeof(WeekLockBehaviour), Enumerable.Range(1, 3).Select(w => (MenuItemBehaviour)Obj<WeekMenuItemBehaviour>("Week" + w, c => {
 			c.folderTexture = Tex("week" + w); c.lockOverlay = Tex("lockOverlay"); c.lockTexture = Tex("lock");
 			c.weekSceneName = "week" + w + "LevelSelect";
 		})).ToArray());
@@ -60,7 +59,7 @@ public class MenuTests : GameTest
 
 	static DraggableSelectionMenuBehaviour Levels(int week)
 	{
-		return Menu(Registry.STORED_VARIABLE_TYPE.LEVEL_INDEX, typeof(LevelLockBehaviour), Enumerable.Range(1, 3).Select(l => (MenuItemBehaviour)Obj<LevelMenuItemBehaviour>("Level" + l, c => {
+		return Menu("weekSelect", Registry.STORED_VARIABLE_TYPE.LEVEL_INDEX, typeof(LevelLockBehaviour), Enumerable.Range(1, 3).Select(l => (MenuItemBehaviour)Obj<LevelMenuItemBehaviour>("Level" + l, c => {
 			c.bgTexture = Tex("card"); c.emptyStarTexture = Tex("starEmpty"); c.filledStarTexture = Tex("starFull"); c.previewImageTexture = Tex("preview" + l);
 			c.lockOverlay = Tex("lockOverlay"); c.lockTexture = Tex("lock");
 			c.title = "Level " + l; c.description = "About level " + l; c.levelSceneName = "week" + week + "Level" + l;
@@ -122,7 +121,10 @@ public class MenuTests : GameTest
 		Assert.Equal(204.8f, X("week1"), 1);
 		Assert.Equal(668.16f, Shown("back").rect.y, 1);
 
-		Drag(950, 650, 384); // the peeking card pulled in
+		Press(950, 384, TouchPhase.Began); // the peeking card pulled in
+		Press(650, 384, TouchPhase.Moved);
+		Assert.Equal(-95.2f, X("week1"), 1);
+		Press(650, 384, TouchPhase.Ended);
 		Frames(20);
 		Assert.Equal(204.8f, X("week2"), 1);
 		Assert.Null(Shown("loading")); // a swipe opens nothing
@@ -135,7 +137,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void WeekSelectionDragsSnapOneCardOrBackIconsSnapLockedWeeksStayShutBackLeaves()
+	public void WeekSelectionDragsSnapOneCardOrBackIconsSnapAndLockedWeeksStayShut()
 	{
 		Launch();
 		Application.isEditor = true;
@@ -157,9 +159,6 @@ public class MenuTests : GameTest
 		Tap(512, 384);
 		Frames(45);
 		Assert.Equal("weekSelect", Application.loadedLevelName);
-		Tap(76.8f, 720);
-		Frames(45);
-		Assert.Equal("mainMenu", Application.loadedLevelName);
 	}
 
 	[Fact]
@@ -180,29 +179,30 @@ public class MenuTests : GameTest
 	public void LevelSelectionShowsStarsAndTimesAndATapOnTheActiveCardLoadsTheGame()
 	{
 		Launch();
-		SaveUtility.SetWeekUnlocked(0);
-		SaveUtility.SetLevelUnlocked(1);
-		SaveUtility.SaveStarsCollected("week1Level2", 2);
-		SaveUtility.SaveBestTime("week1Level2", 125.4f);
-		Registry.selectedLevelIndex = 1;
-		Open("week1LevelSelect", () => Levels(1));
-		Assert.Equal(204.8f + 716.8f * 0.07f, X("preview2"), 1);
-		Assert.Equal("Best: 2:05", Shown("Best: 2:05").text);
+		SaveUtility.SetWeekUnlocked(1);
+		Registry.selectedWeekIndex = 1;
+		SaveUtility.SetLevelUnlocked(2);
+		SaveUtility.SaveStarsCollected("week2Level3", 2);
+		SaveUtility.SaveBestTime("week2Level3", 125.4f);
+		Registry.selectedLevelIndex = 2;
+		Open("week2LevelSelect", () => Levels(2));
+		Assert.Equal(204.8f + 716.8f * 0.07f, X("preview3"), 1);
+		Assert.NotNull(Shown("Best: 2:05"));
 		Assert.Equal(2, Host.GUIRecord.Count(r => r.text == "starFull"));
-		Assert.Equal(7, Host.GUIRecord.Count(r => r.text == "starEmpty"));
-		Assert.Equal(1, Host.GUIRecord.Count(r => r.text == "lock"));
-		Assert.Equal(new[] { "week1Level1", "week1Level2", "week1Level3" }, Registry.currentLevelSet.Select(d => d.levelSceneName));
+		Assert.Equal(4, Host.GUIRecord.Count(r => r.text == "starEmpty"));
+		Assert.Equal(new[] { "week2Level1", "week2Level2", "week2Level3" }, Registry.currentLevelSet.Select(d => d.levelSceneName));
 
 		Tap(512, 384);
 		Frames(45);
 		Assert.Equal("levelLoader", Application.loadedLevelName);
-		Assert.Equal(1, Registry.selectedLevelIndex);
-		Assert.Equal("week1Level2", Registry.levelSceneNameToBeLoaded);
-		Assert.Equal("week1LevelSelect", Registry.levelSelectionMenuSceneName);
+		Assert.Equal(2, Registry.selectedLevelIndex);
+		Assert.Equal("week2Level3", Registry.levelSceneNameToBeLoaded);
+		Assert.Equal("week2Level3", Registry.GetCurrentLevelName());
+		Assert.Equal("week2LevelSelect", Registry.levelSelectionMenuSceneName);
 	}
 
 	[Fact]
-	public void LevelSelectionLocksLevelsPastTheUnlockedOneInTheCurrentWeekOnly()
+	public void LevelSelectionLocksLevelsPastTheUnlockedOneInTheCurrentWeekOnlyAndBackLeaves()
 	{
 		Launch();
 		SaveUtility.SetWeekUnlocked(1);
@@ -224,13 +224,16 @@ public class MenuTests : GameTest
 		Tap(512, 384);
 		Frames(45);
 		Assert.Equal("levels", Application.loadedLevelName);
+		Tap(76.8f, 720); // back
+		Frames(45);
+		Assert.Equal("weekSelect", Application.loadedLevelName);
 	}
 
 	[Fact]
 	public void ShopCardsShowTheirItemAndATapShowsThePurchaseConfirmation()
 	{
 		Launch();
-		Open("shopSelect", () => Menu(Registry.STORED_VARIABLE_TYPE.NONE, null, new[] { "Gloves", "Hat" }.Select(n => (MenuItemBehaviour)Obj<ShopMenuItemBehaviour>(n, c => {
+		Open("shopSelect", () => Menu("mainMenu", Registry.STORED_VARIABLE_TYPE.NONE, null, new[] { "Gloves", "Hat" }.Select(n => (MenuItemBehaviour)Obj<ShopMenuItemBehaviour>(n, c => {
 			c.itemName = n; c.description = "Wear " + n; c.itemImageTexture = Tex(n + "Picture"); c.bgTexture = Tex("card");
 			c.confirmationBg = Tex("confirmBg"); c.purchaseTexture = Tex("purchase"); c.cancelTexture = Tex("cancel");
 		})).ToArray()));
@@ -281,12 +284,18 @@ public class MenuTests : GameTest
 		Assert.NotEqual(0f, X("slide1"));
 		Frames(20);
 		Assert.Equal(0f, X("slide1"), 1);
-		foreach (float to in new[] { 500f, 500f, 500f, 900f, 100f })
+		foreach (float to in new[] { 500f, 500f, 500f })
 		{
 			Drag(700, to, 300);
 			Frames(20);
+			Assert.NotNull(Shown("slide3"));
 		}
 		Assert.Equal(0f, X("slide3"), 1);
+		Drag(300, 700, 300);
+		Frames(20);
+		Assert.Equal(0f, X("slide2"), 1);
+		Drag(700, 300, 300);
+		Frames(20);
 		Tap(512, 566); // start over
 		Frames(20);
 		Assert.Equal(0f, X("slide1"), 1);
@@ -321,8 +330,10 @@ public class MenuTests : GameTest
 		Launch();
 		Application.isEditor = true;
 		Open("options", () => Options());
+		AudioSource music = Registry.soundManager.PlayMusic("LevelSelect");
 		Tap(524, 150);
 		Assert.Equal(0.247f, SaveUtility.GetMusicVolume(), 3);
+		Assert.Equal(0.247f, music.volume, 3);
 		Assert.Empty(SFXBehaviour.sounds);
 		Press(588, 300, TouchPhase.Began);
 		Press(650, 300, TouchPhase.Moved);
@@ -341,17 +352,21 @@ public class MenuTests : GameTest
 		SaveUtility.SaveFirstTimePlaying(false);
 		SaveUtility.SaveStarsCollected("week1Level1", 3);
 		Open("options", () => Options());
+		Tap(588, 300);
+		Assert.Single(SFXBehaviour.sounds);
+		Frames(20);
 		Tap(512, 670); // Clear Game Record
 		Frames(20);
 		Assert.NotNull(Shown("confirmBg"));
 		// nothing else answers while it is up
 		Tap(524, 150);
 		Tap(588, 300);
+		Assert.Empty(SFXBehaviour.sounds);
 		Tap(700, 600);
 		Tap(512, 700);
 		Frames(20);
 		Assert.Equal(1f, SaveUtility.GetMusicVolume());
-		Assert.Empty(SFXBehaviour.sounds);
+		Assert.Equal(0.497f, SaveUtility.GetSFXVolume(), 3);
 		Assert.Equal("options", Application.loadedLevelName);
 		Tap(614, 440); // cancel
 		Frames(20);
