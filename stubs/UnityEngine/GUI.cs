@@ -82,43 +82,18 @@ namespace UnityEngine
 		}
 		static string Name(Texture t) { return t == null ? "" : t.name; }
 
-		// the pointer in GUI coordinates, when a press ends this frame
-		static bool Released(out Vector2 p)
+		// the pointer in GUI coordinates, when a press ends, starts or is held this frame
+		static bool Released(out Vector2 p) { return Pointer(Input.GetMouseButtonUp(0), TouchPhase.Ended, out p); }
+		static bool Began(out Vector2 p) { return Pointer(Input.GetMouseButtonDown(0), TouchPhase.Began, out p); }
+		static bool Pressed(out Vector2 p) { return Pointer(Input.GetMouseButton(0), null, out p); }
+		static bool Pointer(bool mouse, TouchPhase? phase, out Vector2 p)
 		{
 			p = Vector2.zero;
-			if (Input.GetMouseButtonUp(0)) { p = new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y); return true; }
-			if (Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Ended)
-			{
-				Vector2 t = Input.GetTouch(0).position;
-				p = new Vector2(t.x, Screen.height - t.y);
-				return true;
-			}
-			return false;
-		}
-		// the pointer in GUI coordinates, when a press starts this frame
-		static bool Began(out Vector2 p)
-		{
-			p = Vector2.zero;
-			if (Input.GetMouseButtonDown(0)) { p = new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y); return true; }
-			if (Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Began)
-			{
-				Vector2 t = Input.GetTouch(0).position;
-				p = new Vector2(t.x, Screen.height - t.y);
-				return true;
-			}
-			return false;
-		}
-		static bool Pressed(out Vector2 p)
-		{
-			p = Vector2.zero;
-			if (Input.GetMouseButton(0)) { p = new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y); return true; }
-			if (Input.touchCount > 0)
-			{
-				Vector2 t = Input.GetTouch(0).position;
-				p = new Vector2(t.x, Screen.height - t.y);
-				return true;
-			}
-			return false;
+			if (mouse) { p = new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y); return true; }
+			if (Input.touchCount == 0 || phase != null && Input.GetTouch(0).phase != phase) return false;
+			Vector2 t = Input.GetTouch(0).position;
+			p = new Vector2(t.x, Screen.height - t.y);
+			return true;
 		}
 
 		public static void BeginGroup(Rect position)
