@@ -10,12 +10,9 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity;
-		public Vector3 angularVelocity;
 		public bool isKinematic;
 		public bool useGravity = true;
-		public bool freezeRotation;
 		public float drag;
-		public float angularDrag = 0.05f;
 		public float mass = 1f;
 
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
@@ -35,9 +32,6 @@ namespace UnityEngine
 		}
 		public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z)); }
 		public void MovePosition(Vector3 p) { transform.position = p; }
-		public void MoveRotation(Quaternion r) { transform.rotation = r; }
-		public void Sleep() { velocity = Vector3.zero; }
-		public void WakeUp() { }
 
 		internal void Simulate(float dt)
 		{
@@ -91,7 +85,6 @@ namespace UnityEngine
 	public class BoxCollider : Collider { public Vector3 size = Vector3.one; public Vector3 center; }
 	public class SphereCollider : Collider { public float radius = 0.5f; public Vector3 center; }
 	public class CapsuleCollider : Collider { public float radius = 0.5f; public float height = 2f; }
-	public class MeshCollider : Collider { }
 
 	public struct RaycastHit
 	{
@@ -107,8 +100,6 @@ namespace UnityEngine
 	{
 		public Vector3 point;
 		public Vector3 normal;
-		public Collider thisCollider;
-		public Collider otherCollider;
 	}
 
 	/// <summary>Built by the host for OnCollisionEnter, as the physics would.</summary>
@@ -116,7 +107,6 @@ namespace UnityEngine
 	{
 		public Collider collider;
 		public ContactPoint[] contacts = new ContactPoint[0];
-		public Vector3 relativeVelocity;
 		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
 		public Transform transform { get { return collider != null ? collider.transform : null; } }
 		public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
@@ -194,10 +184,8 @@ namespace UnityEngine
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
 		public void SetColor(string prop, Color c) { colors[prop] = c; }
 		public Color GetColor(string prop) { Color c; return colors.TryGetValue(prop, out c) ? c : Color.white; }
-		public bool HasProperty(string prop) { return colors.ContainsKey(prop) || textures.ContainsKey(prop); }
 		public void SetTexture(string prop, Texture t) { textures[prop] = t; }
 		public Texture GetTexture(string prop) { Texture t; return textures.TryGetValue(prop, out t) ? t : null; }
 		public void SetTextureScale(string prop, Vector2 s) { scales[prop] = s; }
@@ -222,7 +210,6 @@ namespace UnityEngine
 			}
 			set { own = value; }
 		}
-		public Material[] materials { get { return new[] { material }; } set { material = value.Length > 0 ? value[0] : null; } }
 	}
 	public class MeshRenderer : Renderer { }
 	public class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh; }
@@ -233,11 +220,7 @@ namespace UnityEngine
 		public Vector3[] normals = new Vector3[0];
 		public Vector2[] uv = new Vector2[0];
 		public int[] triangles = new int[0];
-		public int vertexCount { get { return vertices.Length; } }
 		public void Clear() { vertices = new Vector3[0]; normals = new Vector3[0]; uv = new Vector2[0]; triangles = new int[0]; }
-		public void RecalculateNormals() { }
-		public void RecalculateBounds() { }
-		public void Optimize() { }
 
 		public void CombineMeshes(CombineInstance[] combine) { CombineMeshes(combine, true, true); }
 		public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes) { CombineMeshes(combine, mergeSubMeshes, true); }
@@ -264,7 +247,6 @@ namespace UnityEngine
 	public struct CombineInstance
 	{
 		public Mesh mesh;
-		public int subMeshIndex;
 		public Matrix4x4 transform;
 	}
 
@@ -282,15 +264,11 @@ namespace UnityEngine
 	public class LineRenderer : Renderer
 	{
 		public Vector3[] positions = new Vector3[2];
-		public bool useWorldSpace = true;
-		public void SetVertexCount(int count) { Array.Resize(ref positions, count); }
 		public void SetPosition(int index, Vector3 position)
 		{
 			if (index >= positions.Length) Array.Resize(ref positions, index + 1);
 			positions[index] = position;
 		}
-		public void SetWidth(float start, float end) { }
-		public void SetColors(Color start, Color end) { }
 	}
 
 	public struct Particle
@@ -327,7 +305,6 @@ namespace UnityEngine
 			list.Add(new Particle { position = pos, velocity = velocity, size = size, energy = energy, startEnergy = energy, color = color });
 			particles = list.ToArray();
 		}
-		public void ClearParticles() { particles = new Particle[0]; }
 	}
 
 	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
@@ -338,7 +315,6 @@ namespace UnityEngine
 		public float speed = 1f;
 		public float time;
 		public float length = 1f;
-		public float weight;
 		public bool enabled;
 		public WrapMode wrapMode;
 	}
@@ -353,7 +329,6 @@ namespace UnityEngine
 		readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
 		public WrapMode wrapMode;
 		public AnimationClip clip;
-		public bool playAutomatically = true;
 		/// <summary>The clip last played or faded to.</summary>
 		public string playing;
 		public AnimationState this[string name]
@@ -366,7 +341,6 @@ namespace UnityEngine
 			}
 		}
 		public bool isPlaying { get { return playing != null; } }
-		public bool IsPlaying(string name) { return playing == name; }
 		public bool Play() { playing = clip != null ? clip.name : playing ?? ""; return true; }
 		public bool Play(string name) { playing = name; this[name].time = 0; return true; }
 		public void CrossFade(string name) { playing = name; }
@@ -389,12 +363,10 @@ namespace UnityEngine
 		public float volume = 1f;
 		public float pitch = 1f;
 		public bool loop;
-		public bool mute;
 		public int priority = 128;
 		public float time;
 		public float minDistance = 1f, maxDistance = 500f;
 		public AudioRolloffMode rolloffMode;
-		public bool playOnAwake = true;
 		public bool isPlaying { get; private set; }
 		public void Play() { isPlaying = clip != null; time = 0; }
 		public void Pause() { isPlaying = false; }
@@ -417,7 +389,6 @@ namespace UnityEngine
 	{
 		public float fieldOfView = 60f;
 		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000f;
 		public static Camera main
 		{
 			get
@@ -450,22 +421,11 @@ namespace UnityEngine
 			Vector3 l = new Vector3((v.x * 2f - 1f) * Tan * Aspect * v.z, (v.y * 2f - 1f) * Tan * v.z, v.z);
 			return transform.position + transform.rotation * l;
 		}
-		public Vector3 WorldToViewportPoint(Vector3 p)
-		{
-			Vector3 s = WorldToScreenPoint(p);
-			return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z);
-		}
 		public Ray ScreenPointToRay(Vector3 s)
 		{
 			Vector3 near = ScreenToWorldPoint(new Vector3(s.x, s.y, nearClipPlane));
 			return new Ray(near, near - transform.position);
 		}
-	}
-
-	public class Light : Behaviour
-	{
-		public Color color = Color.white;
-		public float intensity = 1f;
 	}
 
 	public sealed class WWWForm
@@ -481,7 +441,6 @@ namespace UnityEngine
 		public string url;
 		public WWW(string url) { this.url = url; }
 		public WWW(string url, WWWForm form) { this.url = url; }
-		public bool isDone { get { return true; } }
 		public string error { get { return "no network in the engine stand-in"; } }
 		public string text { get { return ""; } }
 	}

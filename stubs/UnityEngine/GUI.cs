@@ -25,7 +25,6 @@ namespace UnityEngine
 	{
 		public string name = "";
 		public int fontSize = 14;
-		public bool wordWrap = true;
 
 		/// <summary>An estimate: lines of text at this width, each a line high.</summary>
 		public float CalcHeight(GUIContent content, float width)
@@ -106,8 +105,6 @@ namespace UnityEngine
 		public static void EndGroup() { offset = groups.Count > 0 ? groups.Pop() : Vector2.zero; }
 
 		public static void DrawTexture(Rect position, Texture image) { Record("Texture", position, Name(image)); }
-		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { DrawTexture(position, image); }
-		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend) { DrawTexture(position, image); }
 
 		public static void Label(Rect position, string text) { Record("Label", position, text); }
 		public static void Label(Rect position, string text, GUIStyle style) { Record("Label", position, text); }
@@ -153,6 +150,4 @@ namespace UnityEngine
 			return topValue + (bottomValue - topValue) * Mathf.Clamp01((p.y - r.y) / r.height);
 		}
 	}
-
-	public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
 }

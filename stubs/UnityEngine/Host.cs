@@ -17,7 +17,6 @@ namespace UnityEngine
 
 		/// <summary>The calls of the last OnGUI pass: what the screen shows.</summary>
 		public static List<GUIRecord> GUIRecord { get { return GUI.lastRecord; } }
-		public static int frameCount { get; private set; }
 
 		internal static void Register(GameObject go) { objects.Add(go); }
 		internal static IEnumerable<GameObject> AllObjects() { return objects.Where(g => !g.destroyed).ToList(); }
@@ -44,14 +43,11 @@ namespace UnityEngine
 			Input.Reset();
 			PlayerPrefs.DeleteAll();
 			GUI.lastRecord.Clear();
-			frameCount = 0;
 		}
 
 		/// <summary>Runs one frame of dt seconds.</summary>
 		public static void Frame(float dt)
 		{
-			frameCount++;
-			Time.unscaledDeltaTime = dt;
 			Time.deltaTime = dt * Time.timeScale;
 			Time.time += Time.deltaTime;
 			Time.realtimeSinceStartup += dt;
@@ -288,12 +284,9 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float deltaTime { get; internal set; }
-		public static float unscaledDeltaTime { get; internal set; }
 		public static float time { get; internal set; }
 		public static float realtimeSinceStartup { get; internal set; }
 		public static float timeScale = 1f;
-		public static float fixedDeltaTime = 0.02f;
-		public static int frameCount { get { return Host.frameCount; } }
 	}
 
 	public static class SleepTimeout
@@ -317,7 +310,6 @@ namespace UnityEngine
 		public static void LoadLevel(string name) { Host.LoadLevel(name); }
 		public static void LoadLevelAdditive(string name) { Host.Build(name); }
 		public static void OpenURL(string url) { openedURLs.Add(url); }
-		public static void Quit() { }
 	}
 
 	public static class PlayerPrefs
@@ -329,19 +321,13 @@ namespace UnityEngine
 		public static float GetFloat(string key) { return GetFloat(key, 0f); }
 		public static float GetFloat(string key, float defaultValue) { object v; return prefs.TryGetValue(key, out v) && v is float ? (float)v : defaultValue; }
 		public static void SetFloat(string key, float value) { prefs[key] = value; }
-		public static string GetString(string key, string defaultValue) { object v; return prefs.TryGetValue(key, out v) && v is string ? (string)v : defaultValue; }
-		public static void SetString(string key, string value) { prefs[key] = value; }
-		public static bool HasKey(string key) { return prefs.ContainsKey(key); }
-		public static void DeleteKey(string key) { prefs.Remove(key); }
 		public static void DeleteAll() { prefs.Clear(); }
-		public static void Save() { }
 	}
 
 	public static class Debug
 	{
 		public static bool quiet;
 		public static void Log(object message) { if (!quiet) Console.WriteLine(message); }
-		public static void LogWarning(object message) { Log(message); }
 		public static void LogError(object message) { Log(message); }
 		public static void DrawRay(Vector3 start, Vector3 dir) { }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
@@ -363,11 +349,9 @@ namespace UnityEngine
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 	public struct Touch
 	{
-		public int fingerId;
 		public Vector2 position;
 		public Vector2 deltaPosition;
 		public float deltaTime;
-		public int tapCount;
 		public TouchPhase phase;
 		public Touch(Vector2 position, TouchPhase phase) : this() { this.position = position; this.phase = phase; }
 	}
@@ -380,7 +364,6 @@ namespace UnityEngine
 		internal static bool nextMouse, mouse, mouseDown, mouseUp;
 		internal static List<Touch> touches = new List<Touch>();
 		internal static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
-		public static bool multiTouchEnabled = true;
 
 		internal static void Reset()
 		{
@@ -413,6 +396,5 @@ namespace UnityEngine
 		public static int touchCount { get { return touches.Count; } }
 		public static Touch GetTouch(int index) { return touches[index]; }
 		public static bool GetKey(KeyCode key) { return keys.Contains(key); }
-		public static bool GetKeyDown(KeyCode key) { return keys.Contains(key); }
 	}
 }

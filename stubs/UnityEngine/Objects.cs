@@ -77,7 +77,6 @@ namespace UnityEngine
 			get { return isActive; }
 			set { isActive = value; if (value) Activate(); }
 		}
-		public bool activeSelf { get { return isActive; } }
 
 		internal void Activate()
 		{
@@ -177,18 +176,11 @@ namespace UnityEngine
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver on " + name);
 		}
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
-		{
-			SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-			foreach (Transform child in transform.children.ToArray())
-				child.gameObject.BroadcastMessage(methodName, value, options);
-		}
 
 		public static GameObject FindWithTag(string tag)
 		{
 			return Host.AllObjects().FirstOrDefault(g => g.isActive && g.tag == tag);
 		}
-		public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
 		public static GameObject[] FindGameObjectsWithTag(string tag)
 		{
 			return Host.AllObjects().Where(g => g.isActive && g.tag == tag).ToArray();
@@ -228,7 +220,6 @@ namespace UnityEngine
 		public void SendMessage(string methodName) { owner.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { owner.SendMessage(methodName, value); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { owner.SendMessage(methodName, value, options); }
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options) { owner.BroadcastMessage(methodName, value, options); }
 
 		public Rigidbody rigidbody { get { return owner.rigidbody; } }
 		public Renderer renderer { get { return owner.renderer; } }
@@ -257,7 +248,6 @@ namespace UnityEngine
 	{
 		internal bool awoken, started;
 		internal readonly List<Coroutine> coroutines = new List<Coroutine>();
-		public bool useGUILayout = true;
 
 		internal void Wake()
 		{
@@ -277,24 +267,10 @@ namespace UnityEngine
 			Host.Step(co);
 			return co;
 		}
-		public Coroutine StartCoroutine(string methodName)
-		{
-			return StartCoroutine((IEnumerator)Messages.Find(GetType(), methodName, 0).Invoke(this, null));
-		}
-		public void StopCoroutine(string methodName) { StopAllCoroutines(); }
 		public void StopAllCoroutines()
 		{
 			foreach (Coroutine c in coroutines) c.done = true;
 			coroutines.Clear();
-		}
-		public void Invoke(string methodName, float time)
-		{
-			StartCoroutine(InvokeLater(methodName, time));
-		}
-		IEnumerator InvokeLater(string methodName, float time)
-		{
-			yield return new WaitForSeconds(time);
-			Messages.Send(this, methodName, null, false);
 		}
 	}
 
@@ -304,7 +280,6 @@ namespace UnityEngine
 		internal float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
 
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 	public enum Space { World, Self }
@@ -343,7 +318,6 @@ namespace UnityEngine
 			return found;
 		}
 
-		internal static bool Has(Component c, string name) { return Find(c.GetType(), name, 0) != null || Find(c.GetType(), name, 1) != null; }
 
 		internal static bool Send(Component c, string name, object value, bool allowArg)
 		{
@@ -451,10 +425,7 @@ namespace UnityEngine
 		public Vector3 TransformPoint(Vector3 p) { return localToWorldMatrix.MultiplyPoint(p); }
 		public Vector3 InverseTransformPoint(Vector3 p) { return worldToLocalMatrix.MultiplyPoint(p); }
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
-		public void Translate(Vector3 d) { position += rotation * d; }
-		public void Translate(Vector3 d, Space space) { position += space == Space.World ? d : rotation * d; }
 
 		public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
 		public void Rotate(Vector3 eulers, Space space)
@@ -469,12 +440,6 @@ namespace UnityEngine
 		{
 			if (space == Space.Self) localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
 			else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-		}
-		public void RotateAround(Vector3 point, Vector3 axis, float angle)
-		{
-			Quaternion q = Quaternion.AngleAxis(angle, axis);
-			position = point + q * (position - point);
-			rotation = q * rotation;
 		}
 
 		public void LookAt(Vector3 target) { LookAt(target, Vector3.up); }
@@ -491,7 +456,6 @@ namespace UnityEngine
 			return null;
 		}
 		public Transform FindChild(string n) { return Find(n); }
-		public void DetachChildren() { foreach (Transform c in children.ToArray()) c.parent = null; }
 
 		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 	}
