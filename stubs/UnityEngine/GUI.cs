@@ -135,19 +135,21 @@ namespace UnityEngine
 
 		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue)
 		{
-			Record("HorizontalSlider", position, value.ToString("0.###"));
-			Rect r = OnScreen(position);
-			Vector2 p;
-			if (!Pressed(out p) || !r.Contains(p)) return value;
-			return leftValue + (rightValue - leftValue) * Mathf.Clamp01((p.x - r.x) / r.width);
+			return Slider("HorizontalSlider", position, value, leftValue, rightValue, true);
 		}
 		public static float VerticalSlider(Rect position, float value, float topValue, float bottomValue)
 		{
-			Record("VerticalSlider", position, value.ToString("0.###"));
+			return Slider("VerticalSlider", position, value, topValue, bottomValue, false);
+		}
+		// a slider under a press gives the value at the press point
+		static float Slider(string kind, Rect position, float value, float start, float end, bool horizontal)
+		{
+			Record(kind, position, value.ToString("0.###"));
 			Rect r = OnScreen(position);
 			Vector2 p;
 			if (!Pressed(out p) || !r.Contains(p)) return value;
-			return topValue + (bottomValue - topValue) * Mathf.Clamp01((p.y - r.y) / r.height);
+			float t = horizontal ? (p.x - r.x) / r.width : (p.y - r.y) / r.height;
+			return start + (end - start) * Mathf.Clamp01(t);
 		}
 	}
 }

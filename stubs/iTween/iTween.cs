@@ -30,7 +30,6 @@ public class iTween : MonoBehaviour
 	public Kind kind;
 	public Hashtable args;
 	public bool isPaused;
-	public bool isRunning { get { return started && !stopped; } }
 
 	bool by, started, stopped, reverse, ignoreTimeScale, islocal, orient;
 	float time, delay, elapsed, lastReal, lastF, fromF, toF, pathLength;
