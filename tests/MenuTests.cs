@@ -5,26 +5,12 @@ using Xunit;
 
 public class MenuTests : GameTest
 {
-	static Texture2D Tex(string n) { return new Texture2D(1, 1, n); }
+	static Texture2D Tex(string n) { return GameScene.Tex(n); }
 
-	// An object as a scene holds it: components added asleep, fields set as the inspector would, then woken.
+	// An object as the example's scenes hold it, typed by its first component.
 	static T Obj<T>(string name, Action<T> set, params Type[] more) where T : Component
 	{
-		GameObject go = new GameObject(name);
-		go.active = false;
-		T c = go.AddComponent<T>();
-		foreach (Type t in more) go.AddComponent(t);
-		set(c);
-		go.active = true;
-		return c;
-	}
-
-	static GUISkin Skin()
-	{
-		GUISkin s = new GUISkin();
-		s.customStyles = new GUIStyle[6];
-		for (int i = 0; i < 6; i++) s.customStyles[i] = new GUIStyle();
-		return s;
+		return GameScene.Obj(name, null, go => set(go.GetComponent<T>()), new[] { typeof(T) }.Concat(more).ToArray()).GetComponent<T>();
 	}
 
 	// What launch keeps across scenes: the sound manager and the analytics.
@@ -41,7 +27,7 @@ public class MenuTests : GameTest
 	static DraggableSelectionMenuBehaviour Menu(string back, Registry.STORED_VARIABLE_TYPE stored, Type lockType, params MenuItemBehaviour[] items)
 	{
 		return Obj<DraggableSelectionMenuBehaviour>("Menu", m => {
-			m.skin = Skin();
+			m.skin = GameScene.Skin();
 			m.background = Tex("menuBg"); m.backButton = Tex("back"); m.sliderIconTexture = Tex("icon"); m.loadingTexture = Tex("loading");
 			m.storedIndexType = stored; m.backSceneName = back;
 			m.menuXOffset = 0.2f; m.menuYOffset = 0.1f; m.menuXSpacing = 0.05f;
@@ -80,7 +66,7 @@ public class MenuTests : GameTest
 	static TutorialSlidesBehaviour Slides()
 	{
 		return Obj<TutorialSlidesBehaviour>("Slides", t => {
-			t.skin = Skin();
+			t.skin = GameScene.Skin();
 			for (int i = 1; i <= 3; i++) t.tutorialSlides.Add(Tex("slide" + i));
 			t.bgTexture = Tex("slidesBg"); t.backButton = Tex("back"); t.playButtonTexture = Tex("play"); t.startOverTexture = Tex("startOver");
 		});
@@ -89,7 +75,7 @@ public class MenuTests : GameTest
 	static OptionsBehaviour Options()
 	{
 		return Obj<OptionsBehaviour>("Options", o => {
-			o.skin = Skin(); o.largeSkin = Skin(); o.surveyURL = "http://survey";
+			o.skin = GameScene.Skin(); o.largeSkin = GameScene.Skin(); o.surveyURL = "http://survey";
 			o.musicTexture = Tex("music"); o.sfxTexture = Tex("sfx"); o.optionsBG = Tex("optionsBg"); o.backButton = Tex("back");
 			o.confirmationBGTexture = Tex("confirmBg"); o.confirmTexture = Tex("confirm"); o.cancelTexture = Tex("cancel");
 		});
@@ -308,7 +294,7 @@ public class MenuTests : GameTest
 	public void OptionsEnableDataCollectionGoesThroughTheConsentFormAndBack()
 	{
 		Launch();
-		Host.RegisterScene("consentForm", () => Obj<ConsentFormBehaviour>("Consent", c => c.skin = Skin()));
+		Host.RegisterScene("consentForm", () => Obj<ConsentFormBehaviour>("Consent", c => c.skin = GameScene.Skin()));
 		Open("options", () => Options());
 		Assert.True(Playtomic.Log.Frozen);
 		Assert.NotNull(Shown("Enable Data Collection"));

@@ -13,8 +13,6 @@ public class TrackingAndTutorialTests : GameTest
 	static GameObject hook;
 	static EditorTestBehaviour editorTest;
 
-	static Texture2D T(string n) { return new Texture2D(1, 1, n); }
-
 	// a scene object, woken with the rest of its scene once the fields are set, as a scene loads
 	static GameObject Obj(string name, GameObject parent, params Type[] types)
 	{
@@ -151,7 +149,7 @@ public class TrackingAndTutorialTests : GameTest
 		b.transform.position = new Vector3(x, 0, 0);
 		b.target = b.transform;
 		b.helpText = text;
-		b.icon = T(text + "Icon");
+		b.icon = GameScene.Tex(text + "Icon");
 		b.activationCondition = open;
 		b.deactivationCondition = close;
 		return b;
@@ -297,9 +295,9 @@ public class TrackingAndTutorialTests : GameTest
 		TutorialStepBehaviour s = Obj(name, r, typeof(TutorialStepBehaviour)).GetComponent<TutorialStepBehaviour>();
 		s.type = type;
 		s.tutorialText = name;
-		s.tutorialTexture = T(name);
-		s.nextButtonTexture = T(name + "Next");
-		s.prevButtonTexture = T(name + "Prev");
+		s.tutorialTexture = GameScene.Tex(name);
+		s.nextButtonTexture = GameScene.Tex(name + "Next");
+		s.prevButtonTexture = GameScene.Tex(name + "Prev");
 		s.tutorialObjects = objects;
 		foreach (TutorialObjectBehaviour o in objects) o.tutorialStep = s;
 		return s;
