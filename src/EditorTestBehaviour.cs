@@ -16,12 +16,14 @@ public class EditorTestBehaviour : MonoBehaviour {
 		this.transform.parent = null;
 	}
 	
+	[ContextMenu("Simulate Tracking Lost")]
 	public void SimulateTrackingLost()
 	{
 		// Drives the tracking-lost handling without moving the real target.
 		Registry.HandleTrackingStateChange(false);
 	}
 	
+	[ContextMenu("Simulate Tracking Gained")]
 	public void SimulateTrackingGained()
 	{
 		Registry.HandleTrackingStateChange(true);

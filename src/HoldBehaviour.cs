@@ -26,6 +26,13 @@ public class HoldBehaviour : MonoBehaviour {
         }
 	}
 
+    // A nerd that steps on the switch jumps on and is held; the switch holds one at a time.
+    void OnTriggerEnter(Collider other) {
+        if (hold || !other.gameObject.CompareTag(Registry.TAG_NERD)) return;
+        other.GetComponent<NerdAnimationController>().JumpOnToSwitch();
+        onStartHold(other.attachedRigidbody, other.transform.position.x, other.transform.position.z, transform.position.x, transform.position.z);
+    }
+
     /// <summary>
     /// Makes the body kinematic for duration seconds; positions are XZ pairs.
     /// </summary>

@@ -38,6 +38,7 @@ public class HologramControllerBehaviour : ControlBehaviour {
 	// Use this for initialization
     void Awake()
     {
+        Registry.hologramController = this;
         // Raycasts only hit layer 12.
         layerMask = 1 << 12;
         // Indicator and hologram are created once here and reused for the life of this controller.

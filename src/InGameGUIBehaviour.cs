@@ -388,6 +388,10 @@ public class InGameGUIBehaviour : GUIBehaviour {
 			if(Registry.OnDisplayGUI != null){
 				Registry.OnDisplayGUI();
 			}
+			
+			if(displayDebugGUI){
+				DisplayDebugGUI();
+			}
 	
 			GUI.EndGroup();
 	}

@@ -151,6 +151,7 @@ public class Registry
 	// effectively the player / current control method
 	public static FishingLineBehaviour dangleController;
 	public static HookBehaviour hook;
+	public static HologramControllerBehaviour hologramController;
 	public static AnalyticsManager analyics;
 	public static SoundManager soundManager;
 	public static LevelLoaderBehaviour levelLoader;
@@ -197,6 +198,7 @@ public class Registry
 				dangleController.DisplayGUI();
 				break;
 			case CONTROL_MODE.HOLO_BOSS:
+				hologramController.DisplayGUI();
 				break;
 			case CONTROL_MODE.NONE:
 				break;

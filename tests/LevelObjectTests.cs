@@ -465,16 +465,23 @@ public class LevelObjectTests : GameTest
 	}
 
 	[Fact]
-	public void HoldKeepsBodyKinematicForItsDurationThenSetsItBeside()
+	public void NerdSteppingOnTheHoldSwitchJumpsOnIsHeldForItsDurationThenSetBeside()
 	{
-		var holder = Off("switch", V0, typeof(HoldBehaviour));
-		var body = Off("nerd", V(1, 2, 1), typeof(Rigidbody), typeof(Animation), typeof(NerdAnimationController));
-		On(holder, body);
+		var holder = Off("switch", V(1, 0, -2), Box, typeof(HoldBehaviour));
+		C<HoldBehaviour>(holder).duration = 1f;
+		var body = Off("nerd", V(1, 2, 1), typeof(Rigidbody), Box, typeof(Animation), typeof(NerdAnimationController));
+		var second = Off("nerd2", V(3, 0, 0), typeof(Rigidbody), Box, typeof(Animation), typeof(NerdAnimationController));
+		body.tag = second.tag = Registry.TAG_NERD;
+		var crate = Off("crate", V0, Box, typeof(Rigidbody));
+		On(holder, body, second, crate);
 		Frames(1);
-		HoldBehaviour hold = C<HoldBehaviour>(holder);
-		hold.duration = 1f;
-		hold.onStartHold(body.rigidbody, 1f, 1f, 1f, -2f);
+		Send(holder, "OnTriggerEnter", crate.collider);
+		Assert.False(crate.rigidbody.isKinematic);
+		Send(holder, "OnTriggerEnter", body.collider);
 		True(body.rigidbody.isKinematic);
+		Eq("JumpOnSwitch", body.animation.playing);
+		Send(holder, "OnTriggerEnter", second.collider); // one at a time
+		Assert.False(second.rigidbody.isKinematic);
 		Host.Run(0.9f, DT);
 		True(body.rigidbody.isKinematic);
 		Host.Run(0.2f, DT);
@@ -650,70 +657,5 @@ public class LevelObjectTests : GameTest
 		On(player);
 		Frames(1);
 		True(player != null);
-	}
-
-	class HoloGUI : MonoBehaviour
-	{
-		public HologramControllerBehaviour control;
-		void OnGUI() { control.DisplayGUI(); }
-	}
-
-	[Fact]
-	public void HologramAimsOnLayer12AndTeleportsOrWalksFromItsButtonsThenStops()
-	{
-		var floor = Off("floor", V(0, -0.5f, 0), Box);
-		floor.transform.localScale = V(40, 1, 40);
-		floor.layer = 12;
-		var crate = Off("crate", V(0, 2, -3), Box);
-		var go = Off("holo", V(0, 5, -10), typeof(HologramControllerBehaviour), typeof(HoloGUI));
-		go.transform.LookAt(V0);
-		var holo = C<HologramControllerBehaviour>(go);
-		C<HoloGUI>(go).control = holo;
-		holo.hitIndicatorPrefab = Off("indicator", V0, Mr);
-		holo.hologramPrefab = Off("hologram", V0, typeof(Rigidbody));
-		var lure = Child(holo.hologramPrefab, "lure", V0, typeof(ForceImparterBehaviour));
-		lure.active = true; // a prefab's part
-		C<ForceImparterBehaviour>(lure).force = 5f;
-		holo.appearEffect = Off("appear", V0, typeof(PE));
-		holo.disappearEffect = Off("disappear", V0, typeof(PE));
-		holo.teleportButtonTexture = Tex(1)[0];
-		holo.walkButtonTexture = Tex(2)[1];
-		holo.walkSpeed = 0.1f;
-		On(floor, crate, go);
-		GameObject hologram = GameObject.Find("hologram(Clone)"), indicator = GameObject.Find("indicator(Clone)");
-		ForceImparterBehaviour force = hologram.GetComponentInChildren<ForceImparterBehaviour>();
-		Frames(2);
-		Eq(V0, indicator.transform.position);
-		Assert.Same(floor, holo.hitObject);
-		Eq(new[] { "t0", "wee", "t1", "wee2" }, Host.GUIRecord.Select(r => r.text));
-		Rect teleport = Host.GUIRecord[1].rect, walk = Host.GUIRecord[3].rect;
-		Eq(new Rect(320f, 768f - 153.6f, 153.6f, 153.6f), teleport);
-		Eq(teleport.x + 230.4f, walk.x, 3);
-
-		go.transform.LookAt(V(4, 0, 0));
-		Host.Click(teleport.center.x, teleport.center.y, DT);
-		Eq(V(4, 0, 0), hologram.transform.position);
-		Eq(V(4, 0, 0), indicator.transform.position);
-		Eq(50f, force.force);
-		Eq(V0, GameObject.Find("disappear(Clone)").transform.position);
-		Eq(V(4, 0, 0), GameObject.Find("appear(Clone)").transform.position);
-		Host.Run(1f, DT);
-		True(GameObject.Find("appear(Clone)") == null && GameObject.Find("disappear(Clone)") == null);
-
-		go.transform.LookAt(V(4, 0, 3));
-		Host.Click(walk.center.x, walk.center.y, DT);
-		Eq(V(4, 0, 3), holo.walkToPos);
-		Frames(10);
-		Eq(4f, hologram.transform.position.x, 3);
-		Assert.InRange(hologram.transform.position.z, 0.9f, 1.3f);
-		Eq(Vector3.forward, hologram.transform.forward);
-		go.transform.LookAt(V(90, 0, 0)); // off the floor: the aim stays
-		Frames(30);
-		Eq(V(4, 0, 3), holo.hitPos);
-		Assert.InRange(hologram.transform.position.z, 2.68f, 2.8f); // stops once within sqrt(minDistance)
-		holo.SetControlActive(false);
-		Assert.False(hologram.active || force.gameObject.active || indicator.active || holo.enabled);
-		holo.ToggleControlActive();
-		True(hologram.active && holo.enabled);
 	}
 }

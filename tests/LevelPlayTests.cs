@@ -57,28 +57,34 @@ public class LevelPlayTests : GameTest
 	}
 
 	[Fact]
-	public void ReloadPrevNextAndPastTheLastLevel()
+	public void DebugButtonsReloadPrevNextPastTheLastLevelAndSwitchTheControls()
 	{
 		Play(1);
-		L.ReloadLevel();
-		Assert.Single(Logged(), "Retries week1Level2");
+		G.displayDebugGUI = true;
 		Host.Frame(STEP);
-		L.ReloadLevel(); // ignored while loading
+		Tap(Shown("Reload"));
+		Assert.Single(Logged(), "Retries week1Level2");
+		Tap(Shown("Reload")); // ignored while loading
 		Until(() => L.loadComplete);
 		Assert.Equal(Registry.SCENE_GAME, Application.loadedLevelName);
 		Assert.Equal("week1Level2", L.loadedLevel);
 		Assert.Single(GameObject.FindGameObjectsWithTag(Registry.TAG_LEVEL_ROOT));
 		Assert.Equal(1, Registry.nerds.Count + Registry.goals.Count - 1);
-		Reload(L.LoadPrevLevel);
+		Reload(() => Tap(Shown("Prev")));
 		Assert.Equal("week1Level1", L.loadedLevel);
-		L.LoadPrevLevel();
-		Host.Frame(STEP);
+		Tap(Shown("Prev"));
 		Assert.True(L.loadComplete);
-		Reload(L.LoadNextLevel);
+		Tap(Shown("PushPull"));
+		Host.Frame(STEP);
+		Assert.Equal(Registry.CONTROL_MODE.PUSH_PULL, Registry.currentControlMode);
+		Assert.Null(Shown("donutOn"));
+		Tap(Shown("Dangle"));
+		Host.Frame(STEP);
+		Assert.NotNull(Shown("donutOn"));
+		Reload(() => Tap(Shown("Next")));
 		Assert.Equal(1, L.currentLevel);
 		Assert.False(Registry.weekCompleted);
-		L.LoadNextLevel();
-		Host.Frame(STEP);
+		Tap(Shown("Next"));
 		Assert.True(Registry.weekCompleted);
 		Assert.Equal(Registry.SCENE_WEEK_SELECT, Application.loadedLevelName);
 	}
@@ -171,6 +177,79 @@ public class LevelPlayTests : GameTest
 		Registry.trackable.OnTrackerUpdate(TrackableBehaviour.Status.TRACKED);
 		Host.Frame(STEP);
 		Assert.Equal(1f, Time.timeScale);
+	}
+
+	// a prefab: an asset that stays asleep, copied awake by Instantiate
+	static GameObject Prefab(string name, params Type[] types)
+	{
+		GameObject go = new GameObject(name);
+		go.active = false;
+		foreach (Type t in types) go.AddComponent(t);
+		return go;
+	}
+
+	[Fact]
+	public void AHologramLevelDrawsItsButtonsThatTeleportOrWalkTheHologramToTheAim()
+	{
+		HologramControllerBehaviour holo = null;
+		GameScene.Open(0, 0);
+		Host.RegisterScene(GameScene.Levels[0], () => {
+			GameObject root = GameScene.BuildLevel(GameScene.Levels[0]);
+			root.GetComponent<LevelRootBehaviour>().playerControlMode = Registry.CONTROL_MODE.HOLO_BOSS;
+			GameScene.Obj("floor", root.transform, go => { go.layer = 12; go.transform.localPosition = new Vector3(0, -0.5f, 0); go.transform.localScale = new Vector3(40, 1, 40); }, typeof(BoxCollider));
+			holo = GameScene.Obj("HologramControl", root.transform, go => {
+				go.transform.localPosition = new Vector3(0, 5, -10);
+				HologramControllerBehaviour h = go.GetComponent<HologramControllerBehaviour>();
+				h.hitIndicatorPrefab = Prefab("indicator", typeof(MeshRenderer));
+				h.hologramPrefab = Prefab("hologram", typeof(Rigidbody));
+				GameObject lure = Prefab("lure", typeof(ForceImparterBehaviour));
+				lure.GetComponent<ForceImparterBehaviour>().force = 5f;
+				lure.transform.parent = h.hologramPrefab.transform;
+				lure.active = true; // a prefab's part
+				h.appearEffect = Prefab("appear", typeof(ParticleEmitter));
+				h.disappearEffect = Prefab("disappear", typeof(ParticleEmitter));
+				h.teleportButtonTexture = GameScene.Tex("teleport"); h.walkButtonTexture = GameScene.Tex("walk");
+				h.walkSpeed = 0.1f;
+			}, typeof(HologramControllerBehaviour)).GetComponent<HologramControllerBehaviour>();
+		});
+		Until(() => L.loadComplete);
+		GameObject hologram = GameObject.Find("hologram(Clone)"), indicator = GameObject.Find("indicator(Clone)");
+		ForceImparterBehaviour force = hologram.GetComponentInChildren<ForceImparterBehaviour>();
+		holo.transform.LookAt(Vector3.zero);
+		Host.Frame(STEP);
+		Assert.Equal(Vector3.zero, indicator.transform.position);
+		Assert.Equal("floor", holo.hitObject.name);
+		Assert.Null(Shown("donutOn"));
+		Assert.NotNull(Shown("teleport"));
+		Assert.NotNull(Shown("walk"));
+		Assert.Equal(new Rect(320f, 768f - 153.6f, 153.6f, 153.6f), Shown("wee").rect);
+		Assert.Equal(Shown("wee").rect.x + 230.4f, Shown("wee2").rect.x, 3);
+
+		holo.transform.LookAt(new Vector3(4, 0, 0));
+		Tap(Shown("wee"));
+		Assert.Equal(new Vector3(4, 0, 0), hologram.transform.position);
+		Assert.Equal(new Vector3(4, 0, 0), indicator.transform.position);
+		Assert.Equal(50f, force.force);
+		Assert.Equal(Vector3.zero, GameObject.Find("disappear(Clone)").transform.position);
+		Assert.Equal(new Vector3(4, 0, 0), GameObject.Find("appear(Clone)").transform.position);
+		Host.Run(1f, STEP);
+		Assert.True(GameObject.Find("appear(Clone)") == null && GameObject.Find("disappear(Clone)") == null);
+
+		holo.transform.LookAt(new Vector3(4, 0, 3));
+		Tap(Shown("wee2"));
+		Assert.Equal(new Vector3(4, 0, 3), holo.walkToPos);
+		Host.Run(1f, STEP);
+		Assert.Equal(4f, hologram.transform.position.x, 3);
+		Assert.InRange(hologram.transform.position.z, 0.9f, 1.3f);
+		Assert.Equal(Vector3.forward, hologram.transform.forward);
+		holo.transform.LookAt(new Vector3(90, 0, 0)); // off the floor: the aim stays
+		Host.Run(3f, STEP);
+		Assert.Equal(new Vector3(4, 0, 3), holo.hitPos);
+		Assert.InRange(hologram.transform.position.z, 2.68f, 2.8f); // stops once within sqrt(minDistance)
+		holo.SetControlActive(false);
+		Assert.False(hologram.active || force.gameObject.active || indicator.active || holo.enabled);
+		holo.ToggleControlActive();
+		Assert.True(hologram.active && holo.enabled);
 	}
 
 	[Fact]

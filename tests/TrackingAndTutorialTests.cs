@@ -127,17 +127,23 @@ public class TrackingAndTutorialTests : GameTest
 		Assert.Single(Logged("TrackingLost"));
 	}
 
+	// the editor's context menu on a component: runs the method that offers the item
+	static void EditorMenu(MonoBehaviour target, string item)
+	{
+		target.GetType().GetMethods().Single(m => m.GetCustomAttributes(typeof(ContextMenu), false).Any(a => ((ContextMenu)a).menuItem == item)).Invoke(target, null);
+	}
+
 	[Fact]
 	public void InTheEditorTheTestObjectStaysAndSimulatesLossAndGain()
 	{
 		Application.isEditor = true;
 		Play(null);
 		Assert.True(editorTest != null && editorTest.transform.parent == null);
-		editorTest.SimulateTrackingLost();
+		EditorMenu(editorTest, "Simulate Tracking Lost");
 		Frames(1);
 		Assert.True(lost.levelOccluder.active && lost.renderer.enabled && !Registry.isTracking);
 		Assert.Equal(0f, Time.timeScale);
-		editorTest.SimulateTrackingGained();
+		EditorMenu(editorTest, "Simulate Tracking Gained");
 		Frames(1);
 		Assert.False(lost.levelOccluder.active || lost.renderer.enabled);
 		Assert.Equal(1f, Time.timeScale);

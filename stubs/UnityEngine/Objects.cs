@@ -295,7 +295,8 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
 	public sealed class ContextMenu : Attribute
 	{
-		public ContextMenu(string name) { }
+		public readonly string menuItem;
+		public ContextMenu(string itemName) { menuItem = itemName; }
 	}
 
 	// Finds messages by name on the class or its bases, whatever their access.
