@@ -211,13 +211,12 @@ public class DraggableSelectionMenuBehaviour : GUIBehaviour {
 				inputPos = mousePos;
 				
 				Vector3 deltaPos = inputPos - prevInputPos;
-				// A single move of more than 10 px turns the card button off until release, so a
-				// swipe does not count as a tap.
+				// A single move of more than 10 px turns the card button off until the next press,
+				// so a swipe does not count as a tap.
 				if(deltaPos.magnitude > 10f) menuItemsEnabled = false;
 				HandleDragging(deltaPos);
 			} else if(Input.GetMouseButtonUp(0)) {
 				HandleSnapping();
-				menuItemsEnabled = true;
 			}
 		} else {
 			if(Input.touchCount > 0) {
@@ -237,7 +236,6 @@ public class DraggableSelectionMenuBehaviour : GUIBehaviour {
 					HandleDragging(deltaPos);
 				} else if(touch.phase == TouchPhase.Canceled || touch.phase == TouchPhase.Ended) {
 					HandleSnapping();
-					menuItemsEnabled = true;
 				}
 			}
 		}

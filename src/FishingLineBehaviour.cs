@@ -84,14 +84,10 @@ public class FishingLineBehaviour : ControlBehaviour {
         //IF THERE IS AN OBJ ALREADY ACTIVE
         if (currentObject != null)
         {
-            // Only donut and paperwork are checked for a force component; the hook is hidden
-            // without one.
-            if (currentObject == donut || currentObject == paperwork)
-            {
-                ForceImparterBehaviour force = currentObject.GetComponentInChildren<ForceImparterBehaviour>() as ForceImparterBehaviour;
-                if (force != null)
-                    force.StopForce();
-            }
+            // The hook's force is that of the object it carries, if any.
+            ForceImparterBehaviour force = currentObject.GetComponentInChildren<ForceImparterBehaviour>() as ForceImparterBehaviour;
+            if (force != null)
+                force.StopForce();
             currentObject.SetActiveRecursively(false);
         }
         

@@ -281,6 +281,10 @@ public class LevelLoaderBehaviour : MonoBehaviour
 		Registry.trackingLostEffectEnabled = settings.trackingLostEffectEnabled;
 		Registry.dangleController.donutButtonEnabled = settings.donutButtonEnabled;
 		Registry.dangleController.paperWorkButtonEnabled = settings.paperWorkButtonEnabled;
+		// a lure the level disables is put away for the hook
+		if((Registry.dangleController.forceStyle == FishingLineBehaviour.FORCE_STYLE.DONUT && !settings.donutButtonEnabled)
+			|| (Registry.dangleController.forceStyle == FishingLineBehaviour.FORCE_STYLE.PAPER_WORK && !settings.paperWorkButtonEnabled))
+			Registry.dangleController.SwitchForceStyle(FishingLineBehaviour.FORCE_STYLE.HOOK);
 		if(settings.timeLevel)
 			startLevelTiming();
 		

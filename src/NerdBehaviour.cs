@@ -106,8 +106,9 @@ public class NerdBehaviour : ForceListener
         touchMask = 1 << 8;
         Registry.nerds.Add(this);
         // Physics stays off until the level finishes loading; InitNerd turns it back on and
-        // unsubscribes itself.
+        // unsubscribes itself. A respawn runs this again, so any earlier subscription goes first.
         rigidbody.isKinematic = true;
+        Registry.OnLevelLoadComplete -= InitNerd;
         Registry.OnLevelLoadComplete += InitNerd;
     }
 
@@ -756,8 +757,8 @@ public class NerdBehaviour : ForceListener
     {
 		transform.position = startPos;
 		transform.rotation = startRotation;
-        // Re-running Awake adds this nerd to Registry.nerds again and re-subscribes InitNerd, and
-        // sets kinematic, which the lines below clear.
+        // Re-running Awake adds this nerd to Registry.nerds again and subscribes InitNerd once,
+        // and sets kinematic, which the lines below clear.
         this.Awake();
         this.Start();
         // Start already set IDLE, so this is a no-op unless Start's change was skipped.

@@ -50,6 +50,7 @@ public class TutorialManagerBehaviour : MonoBehaviour
         }
 
         currentStep.TransitionTutorialIn(false);
+        StartCoroutine(BeginFirstStep());
 
         Registry.currentTutorial = this;
 
@@ -61,6 +62,14 @@ public class TutorialManagerBehaviour : MonoBehaviour
         // Resets the time scale in case a paused scene left it at zero; the step transitions wait
         // on scaled time.
         Time.timeScale = 1.0f;
+    }
+
+    // The first step begins as the later ones do, a frame on, once the steps' own Start has hidden
+    // their objects.
+    IEnumerator BeginFirstStep()
+    {
+        yield return null;
+        currentStep.OnStepBegin();
     }
 
     public void HandleStepCompletion(COMPLETION_ACTION action)

@@ -253,10 +253,12 @@ public class LevelPlayTests : GameTest
 	}
 
 	[Fact]
-	public void WinSavesUnlocksShowsTheSummaryAndNextLoads()
+	public void WinSavesUnlocksShowsTheSummaryAndNextLoadsWithoutALureItDisables()
 	{
 		Play(0);
-		Host.Run(3f, STEP);
+		Host.RegisterScene(GameScene.Levels[1], () => GameScene.BuildLevel(GameScene.Levels[1]).GetComponent<LevelRootBehaviour>().donutButtonEnabled = false);
+		Tap(Shown("donutOn"));
+		Host.Run(2.8f, STEP);
 		NerdIntoGoal();
 		Host.Frame(STEP);
 		Assert.True(Registry.levelCompleted);
@@ -273,6 +275,8 @@ public class LevelPlayTests : GameTest
 		Until(() => L.loadComplete);
 		Assert.Equal("week1Level2", L.loadedLevel);
 		Assert.False(Registry.levelCompleted);
+		Assert.Equal(FishingLineBehaviour.FORCE_STYLE.HOOK, Registry.dangleController.forceStyle); // the donut this level disables is put away
+		Assert.NotNull(Shown("donutOff"));
 	}
 
 	[Fact]

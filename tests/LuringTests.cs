@@ -126,7 +126,7 @@ public class LuringTests : GameTest
 
 	// Job 2: the hook grabs an attachable it hits and the drop button lets it go
 	[Fact]
-	public void HookCarriesAndDrops()
+	public void HookCarriesDropsAndItsLoadStopsPushingWhenTheLureIsSwitched()
 	{
 		Play();
 		HookBehaviour hook = Registry.hook;
@@ -153,6 +153,10 @@ public class LuringTests : GameTest
 		Host.Run(1f, DT);
 		Hit(hook.gameObject, box);
 		Assert.NotNull(hook.attachedObj);
+		Trigger(box.GetComponentInChildren<ForceImparterBehaviour>(), Nerd(0));
+		Assert.NotEmpty(Nerd(0).forces);
+		Press(Drawn("donutOn"));
+		Assert.Empty(Nerd(0).forces); // what the hook carries stops pushing as the hook is put away
 	}
 
 	[Fact]

@@ -131,9 +131,10 @@ public class MenuTests : GameTest
 		Drag(600, 580, 640); // too short
 		Frames(20);
 		Assert.Equal(204.8f, X("week1"), 1);
-		Drag(400, 700, 640); // no card before the first
+		Drag(400, 700, 384); // no card before the first: a swipe from the active card snaps back and opens nothing
 		Frames(20);
 		Assert.Equal(204.8f, X("week1"), 1);
+		Assert.Null(Shown("loading"));
 		Drag(700, 400, 640);
 		Frames(20);
 		Assert.Equal(204.8f, X("week2"), 1);
@@ -178,6 +179,10 @@ public class MenuTests : GameTest
 		Assert.Equal(4, Host.GUIRecord.Count(r => r.text == "starEmpty"));
 		Assert.Equal(new[] { "week2Level1", "week2Level2", "week2Level3" }, Registry.currentLevelSet.Select(d => d.levelSceneName));
 
+		Drag(512, 212, 384); // a swipe from the active card, past the last one: it snaps back and loads nothing
+		Frames(20);
+		Assert.Null(Shown("loading"));
+		Assert.Equal(204.8f + 716.8f * 0.07f, X("preview3"), 1);
 		Tap(512, 384);
 		Frames(45);
 		Assert.Equal("levelLoader", Application.loadedLevelName);

@@ -359,7 +359,7 @@ public class TrackingAndTutorialTests : GameTest
 	}
 
 	[Fact]
-	public void AMovementStepRaisesGoalsOneAtATimeAndEndsWithTheCongratulationBubble()
+	public void AMovementStepFirstBeginsAtLoadRaisesGoalsOneAtATimeAndEndsWithTheCongratulationBubble()
 	{
 		PlayerMovementTutorialObject move = null;
 		HelpBubbleBehaviour g1 = null, g2 = null, well = null;
@@ -377,17 +377,12 @@ public class TrackingAndTutorialTests : GameTest
 			move.hookGoalBubbles = new List<HelpBubbleBehaviour> { g1, g2 };
 			move.captionText = new List<string> { "Reach 1", "Reach 2", "Well done" };
 			move.congratsBubble = well;
-			Tutorial(r, Step(r, "Intro", TutorialStepBehaviour.STEP_TYPE.STANDARD), Step(r, "Move", TutorialStepBehaviour.STEP_TYPE.TOP_CAPTION, move));
+			Tutorial(r, Step(r, "Move", TutorialStepBehaviour.STEP_TYPE.TOP_CAPTION, move));
 		});
-		Tap("IntroNext");
-		Frames(20);
 		HookGoalBehaviour goal = move.GetComponentInChildren<HookGoalBehaviour>();
+		Frames(20);
 		Assert.True(g1.isActive && !g2.isActive && !well.isActive);
 		Assert.True(Shows("Reach 1"));
-		Assert.True(goal.transform.position.y < -1);
-		goal.SendMessage("OnTriggerEnter", hook.collider);
-		Assert.False(goal.isCollected);
-		Frames(30);
 		Assert.True(Vector3.Distance(g1.transform.position, goal.transform.position) < 0.6f);
 		Assert.True(Shows("Distance:\n" + Vector3.Distance(g1.transform.position, hook.transform.position).ToString("0")));
 		goal.SendMessage("OnTriggerEnter", hook.collider);
@@ -395,6 +390,9 @@ public class TrackingAndTutorialTests : GameTest
 		Assert.True(goal == null);
 		Assert.True(g2.isActive && Shows("Reach 2"));
 		goal = move.GetComponentInChildren<HookGoalBehaviour>();
+		Assert.True(goal.transform.position.y < -1);
+		goal.SendMessage("OnTriggerEnter", hook.collider);
+		Assert.False(goal.isCollected);
 		Frames(30);
 		Assert.False(g1.isActive);
 		goal.SendMessage("OnTriggerStay", hook.collider);
@@ -409,7 +407,7 @@ public class TrackingAndTutorialTests : GameTest
 	}
 
 	[Fact]
-	public void PictureStepsGoBackAndForthARodButtonStepWaitsForItsButtonAndARodGoalStepForItsNerd()
+	public void PictureStepsGoBackAndForthARodButtonStepWaitsForItsButtonARodGoalStepForItsNerdAndTheNextLevelStarts()
 	{
 		RodButtonTutorialObject button = null;
 		RodGoalTutorialObject seat = null;
@@ -422,7 +420,8 @@ public class TrackingAndTutorialTests : GameTest
 			button.goal = seat.goal = desk;
 			Tutorial(r, Step(r, "One", TutorialStepBehaviour.STEP_TYPE.STANDARD), Step(r, "Two", TutorialStepBehaviour.STEP_TYPE.STANDARD),
 				Step(r, "Button", TutorialStepBehaviour.STEP_TYPE.TOP_CAPTION, button), Step(r, "Seat", TutorialStepBehaviour.STEP_TYPE.TOP_CAPTION, seat));
-		});
+		}, "level1", "level2");
+		Host.RegisterScene("level2", () => { fill = r => GameScene.BuildNerd(r.transform, Vector3.zero); Level(); });
 		Tap("OneNext");
 		Frames(16);
 		Assert.True(Shows("2/4"));
@@ -448,5 +447,9 @@ public class TrackingAndTutorialTests : GameTest
 		Assert.Empty(Logged("Tutorial Complete"));
 		Frames(20);
 		Assert.Single(Logged("Tutorial Complete"));
+		for (int i = 0; i < 600 && !Registry.levelLoader.loadComplete; i++) Frames(1);
+		Assert.True(Registry.levelLoader.loadComplete && Registry.levelLoader.loadedLevel == "level2");
+		Assert.False(GameObject.FindWithTag(Registry.TAG_NERD).rigidbody.isKinematic); // the respawned nerd left no subscription behind
+		Assert.Contains(Logged("Plays"), e => e.group == "level2");
 	}
 }
