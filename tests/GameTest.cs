@@ -45,6 +45,16 @@ public abstract class GameTest
 		return go;
 	}
 
+	/// <summary>An object asleep, as a scene holds it before Awake or as a prefab stays: fields are set before it wakes.</summary>
+	protected static GameObject Off(string name, Vector3 at, params Type[] types)
+	{
+		var go = new GameObject(name);
+		go.active = false;
+		go.transform.position = at;
+		foreach (Type t in types) go.AddComponent(t);
+		return go;
+	}
+
 	protected static void Frames(int count)
 	{
 		for (int i = 0; i < count; i++) Host.Frame(DT);

@@ -9,15 +9,6 @@ using PE = UnityEngine.ParticleEmitter;
 /// <summary>Level objects as a level holds them; the test sends the physics messages as the host.</summary>
 public class LevelObjectTests : GameTest
 {
-	// an object as a scene holds it: fields set before Awake
-	static GameObject Off(string name, Vector3 at, params Type[] types)
-	{
-		var go = new GameObject(name);
-		go.active = false;
-		go.transform.position = at;
-		foreach (Type t in types) go.AddComponent(t);
-		return go;
-	}
 	static GameObject Child(GameObject parent, string name, Vector3 at, params Type[] types)
 	{
 		var go = Off(name, at, types);

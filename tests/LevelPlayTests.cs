@@ -179,15 +179,6 @@ public class LevelPlayTests : GameTest
 		Assert.Equal(1f, Time.timeScale);
 	}
 
-	// a prefab: an asset that stays asleep, copied awake by Instantiate
-	static GameObject Prefab(string name, params Type[] types)
-	{
-		GameObject go = new GameObject(name);
-		go.active = false;
-		foreach (Type t in types) go.AddComponent(t);
-		return go;
-	}
-
 	[Fact]
 	public void AHologramLevelDrawsItsButtonsThatTeleportOrWalkTheHologramToTheAim()
 	{
@@ -200,14 +191,14 @@ public class LevelPlayTests : GameTest
 			holo = GameScene.Obj("HologramControl", root.transform, go => {
 				go.transform.localPosition = new Vector3(0, 5, -10);
 				HologramControllerBehaviour h = go.GetComponent<HologramControllerBehaviour>();
-				h.hitIndicatorPrefab = Prefab("indicator", typeof(MeshRenderer));
-				h.hologramPrefab = Prefab("hologram", typeof(Rigidbody));
-				GameObject lure = Prefab("lure", typeof(ForceImparterBehaviour));
+				h.hitIndicatorPrefab = Off("indicator", Vector3.zero, typeof(MeshRenderer));
+				h.hologramPrefab = Off("hologram", Vector3.zero, typeof(Rigidbody));
+				GameObject lure = Off("lure", Vector3.zero, typeof(ForceImparterBehaviour));
 				lure.GetComponent<ForceImparterBehaviour>().force = 5f;
 				lure.transform.parent = h.hologramPrefab.transform;
 				lure.active = true; // a prefab's part
-				h.appearEffect = Prefab("appear", typeof(ParticleEmitter));
-				h.disappearEffect = Prefab("disappear", typeof(ParticleEmitter));
+				h.appearEffect = Off("appear", Vector3.zero, typeof(ParticleEmitter));
+				h.disappearEffect = Off("disappear", Vector3.zero, typeof(ParticleEmitter));
 				h.teleportButtonTexture = GameScene.Tex("teleport"); h.walkButtonTexture = GameScene.Tex("walk");
 				h.walkSpeed = 0.1f;
 			}, typeof(HologramControllerBehaviour)).GetComponent<HologramControllerBehaviour>();
