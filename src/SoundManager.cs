@@ -203,7 +203,7 @@ public class SoundManager : MonoBehaviour {
         Play("Woosh");
         Play("LevelFlipping");
         Play("Applause");
-        Play("Winnning");
+        Play("Winning");
         Play("ButtonPress");
     }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -53,6 +54,12 @@ public abstract class GameTest
 		go.transform.position = at;
 		foreach (Type t in types) go.AddComponent(t);
 		return go;
+	}
+
+	/// <summary>The editor's context menu on a component: runs the method that offers the item.</summary>
+	protected static void EditorMenu(MonoBehaviour target, string item)
+	{
+		target.GetType().GetMethods().Single(m => m.GetCustomAttributes(typeof(ContextMenu), false).Any(a => ((ContextMenu)a).menuItem == item)).Invoke(target, null);
 	}
 
 	protected static void Frames(int count)

@@ -80,6 +80,20 @@ public class SoundAndAnalyticsTests : GameTest
 	}
 
 	[Fact]
+	public void EditorSfxLimitMenuPlaysFourDropsTheFifthAndFreesTheSlots()
+	{
+		Application.isEditor = true;
+		Play(0);
+		SoundManager s = Registry.soundManager;
+		Host.Run(2f, 0.1f);
+		Assert.Empty(SFXBehaviour.sounds);
+		EditorMenu(s, "TEST sfx limit");
+		Assert.Equal(new[] { "Sound: Woosh", "Sound: LevelFlipping", "Sound: Applause", "Sound: Winning" }, SFXBehaviour.sounds.Select(x => x.name).ToArray());
+		Host.Run(2f, 0.1f);
+		Assert.Empty(SFXBehaviour.sounds);
+	}
+
+	[Fact]
 	public void VolumesAreSavedAndApplied()
 	{
 		SoundManager s = Sounds(1f);

@@ -127,12 +127,6 @@ public class TrackingAndTutorialTests : GameTest
 		Assert.Single(Logged("TrackingLost"));
 	}
 
-	// the editor's context menu on a component: runs the method that offers the item
-	static void EditorMenu(MonoBehaviour target, string item)
-	{
-		target.GetType().GetMethods().Single(m => m.GetCustomAttributes(typeof(ContextMenu), false).Any(a => ((ContextMenu)a).menuItem == item)).Invoke(target, null);
-	}
-
 	[Fact]
 	public void InTheEditorTheTestObjectStaysAndSimulatesLossAndGain()
 	{
