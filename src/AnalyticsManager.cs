@@ -95,10 +95,11 @@ public class AnalyticsManager : MonoBehaviour {
     public void LogPlay() {
         Playtomic.Log.Play();
 
-        // The "ReturnPlayers" metric is logged when the first-time flag is set.
-        if (SaveUtility.GetFirstTimePlaying()) {
+        // The "ReturnPlayers" metric is logged once the first play has cleared the first-time flag.
+        if (!SaveUtility.GetFirstTimePlaying()) {
             Playtomic.Log.CustomMetric("ReturnPlayers");
         }
+        SaveUtility.SaveFirstTimePlaying(false);
     }
 
     public void LogSceneViewed() {

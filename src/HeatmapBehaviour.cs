@@ -61,9 +61,7 @@ public class HeatmapBehaviour : MonoBehaviour {
                                       (long)((this.transform.position.x + offmaphalfwidth) * offmapratio),
                                       (long)((this.transform.position.z + offmaphalfheight) * offmapratio));
             } else {
-                // The on-map branch always reports under the same fixed metric and map names,
-                // whatever metric and level are set.
-                Playtomic.Log.Heatmap("nerdblueintrodonut", "introdonut",
+                Playtomic.Log.Heatmap(metric + "_" + Registry.levelLoader.loadedLevel, Registry.levelLoader.loadedLevel,
                                       (long)((this.transform.position.x + maphalfwidth) * mapratio),
                                       (long)((this.transform.position.z + maphalfheight) * mapratio));
             }

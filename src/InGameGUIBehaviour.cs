@@ -76,6 +76,7 @@ public class InGameGUIBehaviour : GUIBehaviour {
 	//--win stuff
 	public bool winAllowed = true;
 	public bool displayWin = true;
+	protected bool allNerdsWereCollected;
 	
 	protected Rect infoBoxGroup;
 	protected Rect infoBoxRect;
@@ -285,12 +286,14 @@ public class InGameGUIBehaviour : GUIBehaviour {
 
 	public override void Update () {
 		
-		if(Input.GetKey(KeyCode.Escape) && (!Registry.levelCompleted && !menuIsTransitioning)){
+		if(Input.GetKeyDown(KeyCode.Escape) && (!Registry.levelCompleted && !menuIsTransitioning)){
 			Registry.soundManager.PlayButtonSound();
 			if(displayMenu){
 				TransitionMenuOut();
+				HelpBubbleBehaviour.EndTemporaryDeactivation();
 			}
 			else{
+				HelpBubbleBehaviour.StartTemporaryDeactivation();
 				TransitionMenuIn();
 			}
 		}
@@ -416,12 +419,14 @@ public class InGameGUIBehaviour : GUIBehaviour {
 		int totalNerds = Registry.GetNumRequiredNerds();
 		if(totalNerds>0){
 			DisplayCounter(nerdCollectionRect, nerdCounterTexture, nerdsCollectedCount, totalNerds);
-			// levelCompleted is set inside HandleWin only when allowWin holds. Once it is set,
-			// this check stops the win from firing again on later GUI passes.
-			if(nerdsCollectedCount >= totalNerds && !Registry.levelCompleted){
+			// levelCompleted is set inside HandleWin only when allowWin holds. Once it is set, or
+			// while the nerds stay all collected, this check stops the win from firing again on
+			// later GUI passes.
+			if(nerdsCollectedCount >= totalNerds && !Registry.levelCompleted && !allNerdsWereCollected){
 				//win stuff
 				HandleWin();
 			}
+			allNerdsWereCollected = nerdsCollectedCount >= totalNerds;
 		}
 	}
 	
@@ -898,8 +903,8 @@ public class InGameGUIBehaviour : GUIBehaviour {
 	/// <summary>
 	/// Unlock rule. Finishing the last level of a set raises the unlocked week to
 	/// selectedWeekIndex+1 and resets the unlocked level to 0, but only if that week is higher than
-	/// the saved one. Any other level unlocks currentLevel+1 if that is higher than the saved
-	/// value. For example, finishing level index 2 saves 3.
+	/// the saved one. Any other level of the latest unlocked week unlocks currentLevel+1 if that is
+	/// higher than the saved value. For example, finishing level index 2 saves 3.
 	/// </summary>
 	protected void IncrementSavedLevelCompleted() {
 		
@@ -921,7 +926,7 @@ public class InGameGUIBehaviour : GUIBehaviour {
 			
 			int lastCompletedLevel = Registry.levelLoader.currentLevel + 1;
 			int savedLevel = SaveUtility.GetLevelUnlocked();
-			if (lastCompletedLevel > savedLevel) {
+			if (Registry.selectedWeekIndex >= SaveUtility.GetWeekUnlocked() && lastCompletedLevel > savedLevel) {
 				
 				//Sets level unlocked to player progress
 				SaveUtility.SetLevelUnlocked(lastCompletedLevel);

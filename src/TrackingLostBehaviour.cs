@@ -30,6 +30,7 @@ public class TrackingLostBehaviour : MonoBehaviour, ITrackableEventHandler
 	protected int staticDirectionsCounter;
 
 	protected float staticUpdateTime = 0.03333f;
+	protected float lastUpdateTime;
 
 	public bool messagesEnabled = true;
 
@@ -112,8 +113,10 @@ public class TrackingLostBehaviour : MonoBehaviour, ITrackableEventHandler
 
 	private void Update ()
 	{
-		// Timers advance by a fixed 1/30 s per frame, not real time, so their durations scale with
-		// frame rate.
+		// Timers advance by the real time since the last frame, as time stands still while tracking
+		// is lost.
+		staticUpdateTime = Time.realtimeSinceStartup - lastUpdateTime;
+		lastUpdateTime = Time.realtimeSinceStartup;
 		showMessageTimer.Update(staticUpdateTime);
 		showDirectionsTimer.Update(staticUpdateTime);
 		directionsAnimator.Update(staticUpdateTime);

@@ -129,7 +129,10 @@ public class TutorialSlidesBehaviour : GUIBehaviour
 	
 	public void HandleSlideDragging()
 	{
-		if (touchDisabled)	// there's a transition going on
+		// A press that starts during a transition is still taken, so that a drag held past it moves
+		// from its own start.
+		bool pressStarts = Application.isEditor ? Input.GetMouseButtonDown(0) : Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Began;
+		if (touchDisabled && !pressStarts)	// there's a transition going on
 			return;
 		
 		// Mouse dragging, emulating touch drag

@@ -294,6 +294,7 @@ public class LevelPlayTests : GameTest
 		NerdIntoGoal();
 		Host.Run(3f, STEP);
 		Assert.False(Registry.levelCompleted);
+		Assert.DoesNotContain(SFXBehaviour.sounds, s => s.name == "Sound: Winning"); // played once, not at every pass
 		Assert.Single(Logged(), e => e.StartsWith("Completions"));
 		G.HandleLose();
 		Host.Run(4f, STEP);
@@ -301,5 +302,11 @@ public class LevelPlayTests : GameTest
 		Assert.Null(Shown("next"));
 		Tap(Shown("infoQuit"));
 		Assert.Equal(Registry.levelSelectionMenuSceneName, Application.loadedLevelName);
+		// week 2 is the latest now: a level of week 1 played again unlocks nothing in it
+		Play(0);
+		NerdIntoGoal();
+		Host.Frame(STEP);
+		Assert.True(Registry.levelCompleted);
+		Assert.Equal(0, SaveUtility.GetLevelUnlocked());
 	}
 }

@@ -286,7 +286,13 @@ public class MenuTests : GameTest
 		Frames(20);
 		Assert.Equal(0f, X("slide2"), 1);
 		Drag(700, 300, 300);
+		Press(600, 300, TouchPhase.Began); // a new press while the slides still move, held past their stop
 		Frames(20);
+		Press(610, 300, TouchPhase.Moved);
+		Assert.Equal(10f, X("slide3"), 1);
+		Press(610, 300, TouchPhase.Ended);
+		Frames(20);
+		Assert.Equal(0f, X("slide3"), 1);
 		Tap(512, 566); // start over
 		Frames(20);
 		Assert.Equal(0f, X("slide1"), 1);

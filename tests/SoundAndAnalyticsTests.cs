@@ -115,7 +115,7 @@ public class SoundAndAnalyticsTests : GameTest
 	public void GameAnalyticsAtLaunchFrozenWithoutConsent()
 	{
 		Play(0);
-		Assert.Equal(new[] { "View ", "CustomMetric " + SystemInfo.deviceModel, "Play ", "CustomMetric ReturnPlayers", "LevelCounterMetric Views", "LevelCounterMetric Plays" }, Events(Playtomic.Log.Queue));
+		Assert.Equal(new[] { "View ", "CustomMetric " + SystemInfo.deviceModel, "Play ", "LevelCounterMetric Views", "LevelCounterMetric Plays" }, Events(Playtomic.Log.Queue));
 		Assert.True(Playtomic.Log.Frozen);
 		Registry.levelLoader.ReloadLevel();
 		Assert.Empty(Playtomic.Log.Sent);
@@ -124,8 +124,13 @@ public class SoundAndAnalyticsTests : GameTest
 		Assert.Empty(Playtomic.Log.Sent);
 		Registry.analyics.EnableDataCollection(true);
 		Assert.False(Playtomic.Log.Frozen);
-		Assert.Equal(12, Playtomic.Log.Sent.Count);
+		Assert.Equal(11, Playtomic.Log.Sent.Count);
 		Assert.Empty(Playtomic.Log.Queue);
+		// launched again: a returning player
+		Object.Destroy(Registry.analyics.gameObject);
+		Host.Frame(0.1f);
+		Make("AnalyticsManager", typeof(AnalyticsManager));
+		Assert.Equal(new[] { "View ", "CustomMetric " + SystemInfo.deviceModel, "Play ", "CustomMetric ReturnPlayers" }, Events(Playtomic.Log.Queue));
 	}
 
 	[Fact]
@@ -169,6 +174,10 @@ public class SoundAndAnalyticsTests : GameTest
 		Assert.Equal("blue_week1Level1Off", points[0].name);
 		Assert.Equal("week1Level1Off", points[0].group);
 		Assert.Equal(new long[] { 197, 255 }, (long[])points[0].value);
+		h.bTrackOffMap = false;
+		Host.Run(2f, 0.25f);
+		Playtomic.Event point = Playtomic.Log.Queue.Last(e => e.kind == "Heatmap");
+		Assert.Equal(new object[] { "blue_week1Level1", "week1Level1", new long[] { 197, 256 } }, new[] { point.name, point.group, point.value });
 		Playtomic.Log.Queue.Clear();
 		Make("Init", typeof(PlaytomicInitBehaviour));
 		Host.Frame(0.1f);

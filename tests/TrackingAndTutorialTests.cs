@@ -92,10 +92,10 @@ public class TrackingAndTutorialTests : GameTest
 
 		Frames(135);
 		Assert.Equal(Screen.height * 0.1f, Drawn("staticMessage").rect.y, 1);
-		Frames(180);
+		Frames(179);
 		Assert.False(Shows("staticMessage"));
 		Assert.True(Shows("directions0"));
-		Frames(20);
+		Frames(10);
 		Assert.True(Shows("directions1"));
 
 		Registry.trackable.OnTrackerUpdate(TrackableBehaviour.Status.TRACKED);

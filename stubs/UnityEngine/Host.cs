@@ -268,7 +268,7 @@ namespace UnityEngine
 		public static void SetTouches(params Touch[] touches) { Input.touches = touches.ToList(); }
 		public static void SetKey(KeyCode key, bool down)
 		{
-			if (down) Input.keys.Add(key); else Input.keys.Remove(key);
+			if (down && Input.keys.Add(key)) Input.keysDown.Add(key); else if (!down) Input.keys.Remove(key);
 		}
 
 		/// <summary>Presses and releases the mouse at a GUI point over two frames, as a tap on a GUI button.</summary>
@@ -363,7 +363,7 @@ namespace UnityEngine
 		public static Vector3 mousePosition;
 		internal static bool nextMouse, mouse, mouseDown, mouseUp;
 		internal static List<Touch> touches = new List<Touch>();
-		internal static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
+		internal static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>();
 
 		internal static void Reset()
 		{
@@ -371,6 +371,7 @@ namespace UnityEngine
 			nextMouse = mouse = mouseDown = mouseUp = false;
 			touches.Clear();
 			keys.Clear();
+			keysDown.Clear();
 		}
 		internal static void BeginFrame()
 		{
@@ -381,6 +382,7 @@ namespace UnityEngine
 		internal static void EndFrame()
 		{
 			mouseDown = mouseUp = false;
+			keysDown.Clear();
 			// a touch that began or ended lasts one frame in that phase
 			for (int i = touches.Count - 1; i >= 0; i--)
 			{
@@ -395,6 +397,6 @@ namespace UnityEngine
 		public static bool GetMouseButtonUp(int button) { return button == 0 && mouseUp; }
 		public static int touchCount { get { return touches.Count; } }
 		public static Touch GetTouch(int index) { return touches[index]; }
-		public static bool GetKey(KeyCode key) { return keys.Contains(key); }
+		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
 	}
 }
