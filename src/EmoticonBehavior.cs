@@ -14,7 +14,7 @@ public class EmoticonBehavior : MonoBehaviour
 	private Vector3 originalScale;
 	
 	public Texture2D[] countTextures;
-	private int currentCount;
+	private int currentCount = -1;
 
 	public Color tintColor = new Color(1.0f, 1.0f, 1.0f, 1.0f);
 	private bool keepEmo = false;
@@ -95,12 +95,15 @@ public class EmoticonBehavior : MonoBehaviour
 	/// </summary>
 	public void changeEmoState(EMO_STATE newState)
 	{
-		if (newState == emoState)
+		// A countdown step shown since the last change covers the mood, so then the same mood is
+		// set again.
+		if (newState == emoState && currentCount < 0)
 		{
 			return;
 		}
 
 		emoState = newState;
+		currentCount = -1;
 		if (newState == EMO_STATE.DEFAULT)
 		{
 			print("Change to default emo state");
@@ -132,20 +135,19 @@ public class EmoticonBehavior : MonoBehaviour
 	
 	/// <summary>
 	/// Maps progress to a countdown texture, e.g. 3 of 10 seconds with 4 textures gives index
-	/// (int)(0.3 * 4) = 1. When current reaches final the index equals the array length, past the
-	/// last texture.
+	/// (int)(0.3 * 4) = 1. When current reaches final the last texture is shown.
 	/// </summary>
 	public void countdownEmoState(float current, float final)
 	{
 		float percentDone = current / final; // how close are we? 
-		int index = (int)(percentDone * countTextures.Length);
+		int index = Mathf.Min((int)(percentDone * countTextures.Length), countTextures.Length - 1);
 		countdownEmoState(index);
 	}
 	
 	public void countdownEmoState(int index)
 	{
-		// Repeated calls for the same step do nothing, so the pop plays once per step.
-		// currentCount starts at 0, so a first call with index 0 is skipped too.
+		// Repeated calls for the same step do nothing, so the pop plays once per step; a mood
+		// change clears currentCount, so the next countdown shows its first step.
 		if (index == currentCount)
 		{
 			return;

@@ -121,9 +121,8 @@ public class FishingLineBehaviour : ControlBehaviour {
 
     public override void ToggleControlActive()
     {
-        // Uses this object's active flag, while SetControlActive only changes the current object
-        // and the rod, so the flag read here is not the one being set.
-        SetControlActive(!gameObject.active);
+        // Reads the rod's flag, which SetControlActive sets along with the current object.
+        SetControlActive(!fishingRod.active);
     }
 	
 	// Update is called once per frame

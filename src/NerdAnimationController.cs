@@ -136,8 +136,9 @@ public class NerdAnimationController : MonoBehaviour {
 			case ANIM_STATE.REACH_RUN_SMILE:
 				handleCurrentState = new StateHandlingDelegate(this.HandleRunSmileState);
 				break;
-			// No handler is assigned here, so the previous state's handler stays in place.
+			// Waits for movement as cowering does, the frowning twin of the smiling hop.
 			case ANIM_STATE.REACH_HOP_FROWN:
+				handleCurrentState = new StateHandlingDelegate(this.HandleCowerState);
 				break;
 			case ANIM_STATE.COWER:
 				handleCurrentState = new StateHandlingDelegate(this.HandleCowerState);

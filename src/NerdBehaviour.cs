@@ -310,7 +310,7 @@ public class NerdBehaviour : ForceListener
 
     public void DoPanting()
     {
-        if(!audioSource.isPlaying)
+        if(Registry.soundManager != null && !audioSource.isPlaying)
         {
             // Threshold is one below pantingSpeedSq, so with the default 50 panting plays above
             // about 7 units/s, below the repel cap but above the normal cap of 5.
@@ -407,8 +407,8 @@ public class NerdBehaviour : ForceListener
         {
             randomInRange = (randomInRange + 1) % soundBank.Length;
         }
-        // Assumes the sound manager exists and the name is in its library; callers other than
-        // SetEmoAnimState do not check for a null manager.
+        // Assumes the sound manager exists and the name is in its library; its callers check for a
+        // null manager.
         audioSource.clip = Registry.soundManager.audioLibrary[soundBank[randomInRange]];
         audioSource.Play();
         lastPlayed = randomInRange;
@@ -627,8 +627,8 @@ public class NerdBehaviour : ForceListener
 		if (currentstate == NERD_STATE.ONFIRE)
         {
             animator.SetCurrentState(NerdAnimationController.ANIM_STATE.IDLE);
-            // Flames keep emitting here; only OnParticleCollision stops them.
             ChangeState(NERD_STATE.IDLE);
+            StopFlames();
 		}
 	}
     public bool OnGameBoyEncountered()

@@ -341,12 +341,16 @@ public class LuringTests : GameTest
 		Assert.Equal(NerdBehaviour.NERD_STATE.IDLE, nerd.currentstate);
 		Assert.False(nerd.flames[0].emit);
 		Assert.Equal("Idle", nerd.animation.playing);
+		Trigger(fire, Nerd(1));
+		Nerd(1).WaterEncountered(); // water puts the flames out too
+		Assert.Equal(NerdBehaviour.NERD_STATE.IDLE, Nerd(1).currentstate);
+		Assert.False(Nerd(1).flames[0].emit);
 	}
 
 	[Fact]
 	public void AnimationFollowsSpeed()
 	{
-		Play();
+		Play(root => root.GetComponentInChildren<NerdAnimationController>().initialState = NerdAnimationController.ANIM_STATE.REACH_HOP_FROWN);
 		NerdBehaviour nerd = Nerd(1);
 		NerdAnimationController anim = nerd.GetComponent<NerdAnimationController>();
 		anim.runThreshold = 3f;
@@ -362,6 +366,25 @@ public class LuringTests : GameTest
 		nerd.rigidbody.velocity = new Vector3(2, 0, 0);
 		Frames(2);
 		Assert.Equal(4f / 3f + 0.5f, nerd.animation["Walk"].speed, 3);
+		Assert.Equal("ReachingHopFrown", Nerd(0).animation.playing); // an initial frowning hop waits for movement
+		Nerd(0).rigidbody.velocity = new Vector3(2, 0, 0);
+		Frames(1);
+		Assert.Equal("ReachingRunFrown", Nerd(0).animation.playing);
+	}
+
+	[Fact]
+	public void TheLineHidesAndShowsItsControlInTurnWhereverItHangs()
+	{
+		GameObject rod = new GameObject("rod");
+		FishingLineBehaviour line = Child(new GameObject("anchor").transform, "line", Vector3.zero, go => {
+			FishingLineBehaviour f = go.GetComponent<FishingLineBehaviour>();
+			f.hook = new GameObject("hook"); f.donut = new GameObject("donut"); f.paperwork = new GameObject("paper"); f.fishingRod = rod;
+		}, typeof(LineRenderer), typeof(FishingLineBehaviour)).GetComponent<FishingLineBehaviour>();
+		Frames(1);
+		line.ToggleControlActive();
+		Assert.False(rod.active || line.hook.active);
+		line.ToggleControlActive();
+		Assert.True(rod.active && line.hook.active);
 	}
 
 	static SimpleGoalBehaviour Desk(int i) { return Registry.goals[i]; }
@@ -429,5 +452,24 @@ public class LuringTests : GameTest
 		Registry.levelCompleted = true;
 		Stay(donut, nerd, 200);
 		Assert.Equal(NerdBehaviour.NERD_STATE.GOAL, nerd.currentstate);
+	}
+
+	[Fact]
+	public void ALureOfTheRestingMoodShowsItOverTheCountdownWhichEndsOnItsLastStep()
+	{
+		Play();
+		NerdBehaviour nerd = Nerd(0);
+		EmoticonBehavior emo = nerd.GetComponentInChildren<EmoticonBehavior>();
+		Trigger(Desk(0), nerd);
+		Press(Drawn("donutOn"));
+		ForceImparterBehaviour donut = Registry.dangleController.donut.GetComponent<ForceImparterBehaviour>();
+		donut.emotion = EmoticonBehavior.EMO_STATE.DEFAULT;
+		Trigger(donut, nerd);
+		Stay(donut, nerd, 160);
+		Assert.Equal(NerdBehaviour.NERD_STATE.OUTGOAL, nerd.currentstate);
+		Assert.Equal("emo13", emo.renderer.material.mainTexture.name);
+		Assert.Equal(iTween.LoopType.pingPong, emo.GetComponent<iTween>().args["looptype"]); // the resting pulse
+		emo.countdownEmoState(nerd.chairDistractionTime, nerd.chairDistractionTime);
+		Assert.Equal("countdown4", emo.renderer.material.mainTexture.name);
 	}
 }
