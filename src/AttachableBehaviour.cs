@@ -104,9 +104,9 @@ public class AttachableBehaviour : MonoBehaviour
 
     public void BeginIdle()
     {
-        // A 2π turn over 30 s keeps the spin slow. The bob is half a period of 1 s each way, 0.25
+        // One turn over 30 s keeps the spin slow. The bob is half a period of 1 s each way, 0.25
         // up from the current local y.
-        iTween.RotateBy(gameObject, iTween.Hash("y", 2 * Mathf.PI, "time", 30, "easetype", iTween.EaseType.linear, "looptype", iTween.LoopType.loop, "space", Space.World));
+        iTween.RotateBy(gameObject, iTween.Hash("y", 1, "time", 30, "easetype", iTween.EaseType.linear, "looptype", iTween.LoopType.loop, "space", Space.World));
         iTween.MoveTo(gameObject, iTween.Hash("y", transform.localPosition.y + 0.25f, "islocal", true, "time", 1, "easetype", iTween.EaseType.easeInOutSine, "looptype", iTween.LoopType.pingPong));
     }
 }

@@ -50,7 +50,7 @@ public class CollectableBehaviour : MonoBehaviour
         // The rise completes in 0.5 s and destroys the object, which ends the looping spin and
         // flash tweens with it.
         iTween.MoveBy (this.gameObject, iTween.Hash ("y", 2f, "time", 0.5f, "easetype", iTween.EaseType.spring, "oncomplete", "OnCollectComplete"));
-        iTween.RotateBy (this.gameObject, iTween.Hash ("y", 2 * Mathf.PI, "time", 2f, "easetype", iTween.EaseType.linear, "looptype", iTween.LoopType.loop));
+        iTween.RotateBy (this.gameObject, iTween.Hash ("y", 1f, "time", 2f, "easetype", iTween.EaseType.linear, "looptype", iTween.LoopType.loop));
 
         foreach (Transform part in model.transform)
         {
@@ -67,7 +67,7 @@ public class CollectableBehaviour : MonoBehaviour
 
     public void BeginIdle()
     {
-        iTween.RotateBy(this.gameObject, iTween.Hash("y", 2 * Mathf.PI, "time", 30, "easetype", iTween.EaseType.linear, "looptype", iTween.LoopType.loop));
+        iTween.RotateBy(this.gameObject, iTween.Hash("y", 1, "time", 30, "easetype", iTween.EaseType.linear, "looptype", iTween.LoopType.loop));
         iTween.MoveBy(this.gameObject, iTween.Hash("y", 0.25f, "time", 1, "easetype", iTween.EaseType.easeInOutSine, "looptype", iTween.LoopType.pingPong));
     }
 }

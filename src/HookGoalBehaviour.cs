@@ -63,7 +63,7 @@ public class HookGoalBehaviour : MonoBehaviour
                                 "easetype", iTween.EaseType.spring));
 							
 		iTween.RotateBy(gameObject,
-                    iTween.Hash("y", 2*Mathf.PI,
+                    iTween.Hash("y", 1f,
                                 "time", 1f,
                                 "easetype", iTween.EaseType.linear,
                                 "looptype", iTween.LoopType.loop));	
@@ -112,7 +112,7 @@ public class HookGoalBehaviour : MonoBehaviour
 		isRising = false;
 		RiseCompleted = true;
 		iTween.RotateBy(gameObject,
-                    iTween.Hash("y", 2*Mathf.PI,
+                    iTween.Hash("y", 1f,
                                 "time", 30f,
                                 "easetype", iTween.EaseType.linear,
                                 "looptype", iTween.LoopType.loop));

@@ -31,7 +31,7 @@ public class WreckingBallBehaviour : MonoBehaviour
             print("breaking something!");
             BreakableBehaviour bb = c.gameObject.GetComponent<BreakableBehaviour>();
             ContactPoint cp = c.contacts[0];         
-            bb.Break(cp.point, cp.normal * -1, rigidbody.velocity);
+            bb.Break(cp.point, cp.normal * -1, (transform.parent.rigidbody == null ? rigidbody : transform.parent.rigidbody).velocity);
         }
     }
 }

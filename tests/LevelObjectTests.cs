@@ -432,6 +432,43 @@ public class LevelObjectTests : GameTest
 		Send(ball, "OnCollisionEnter", Hit(crate, Vector3.right, Vector3.left));
 		Frames(1);
 		True(crate == null);
+		Host.Run(1f, DT); // its chunks gone
+		// a ball on a swinging body of its own parent's: that body's velocity breaks and carries the chunks
+		var chain = Off("chain", V0, typeof(Rigidbody));
+		var bare = Child(chain, "ball", V0, typeof(SphereCollider), typeof(WreckingBallBehaviour));
+		crate = Breakable(Vector3.right);
+		On(chain, crate);
+		chain.rigidbody.isKinematic = true;
+		chain.rigidbody.velocity = V(30f, 0, 0);
+		Send(bare, "OnCollisionEnter", Hit(crate, Vector3.right, Vector3.up));
+		Frames(1);
+		True(crate == null);
+		Assert.All(GameObject.FindGameObjectsWithTag("Chunk"), c => True(c.rigidbody.velocity.x > 15f, c.rigidbody.velocity.ToString()));
+	}
+
+	[Fact]
+	public void GoalsStarsAndAttachablesSpinOneTurnALoop()
+	{
+		GameScene();
+		var goal = Off("goal", V0, Box, typeof(HookGoalBehaviour));
+		C<HookGoalBehaviour>(goal).model = Child(goal, "model", V0, Mr);
+		var star = Off("star", V0, Box, typeof(CollectableBehaviour));
+		C<CollectableBehaviour>(star).model = Child(star, "model", V0, Mr);
+		var box = Off("box", V0, Box, typeof(Rigidbody), typeof(AttachableBehaviour));
+		Child(box, "glow", V0, Mr, typeof(GlowBehaviour));
+		var hook = Off("hook", V0, Box);
+		hook.tag = Registry.TAG_HOOK;
+		On(goal, star, box, hook);
+		Frames(1);
+		LoadComplete();
+		Frames(2);
+		float starY = star.transform.eulerAngles.y, boxY = box.transform.eulerAngles.y;
+		Host.Run(7.5f, DT); // a quarter of the 30 s idle loop
+		Assert.InRange((star.transform.eulerAngles.y - starY + 360f) % 360f, 88f, 92f);
+		Assert.InRange((box.transform.eulerAngles.y - boxY + 360f) % 360f, 88f, 92f);
+		Send(goal, "OnTriggerEnter", hook.collider);
+		Frames(15); // half the collected goal's 1 s loop
+		Eq(180f, goal.transform.eulerAngles.y, 0);
 	}
 
 	[Fact]
