@@ -91,7 +91,7 @@ public class ConveyorBeltBehaviour : MonoBehaviour, ILeverListener, ILockListene
 		//adjust texture offset
 		if(bReverse)
 		{
-			if(moveCounter < -1.0f)
+			if(moveCounter > 1.0f)
 			{
 				moveCounter -= 1.0f;
 			}

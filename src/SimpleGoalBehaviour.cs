@@ -116,6 +116,7 @@ public class SimpleGoalBehaviour : MonoBehaviour
 
         if (!other.gameObject.CompareTag("Nerd")) return;
         NerdBehaviour nb = other.GetComponent<NerdBehaviour>();
+        if (nb == null) return;
         if (nb != collectedNerd) return;
 
         // A nerd still inside its chair distraction time keeps the seat; the 0.001 margin lets a

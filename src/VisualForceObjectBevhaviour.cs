@@ -42,6 +42,7 @@ public class VisualForceObjectBevhaviour : MonoBehaviour {
         // The last contact normal is used with its vertical part removed, so the push stays
         // horizontal.
         collisionNormal.y = 0;
-        collision.collider.rigidbody.AddForce((-collisionNormal.normalized) * totalImpulse, ForceMode.Impulse);
+        if (collision.collider.rigidbody != null)
+            collision.collider.rigidbody.AddForce((-collisionNormal.normalized) * totalImpulse, ForceMode.Impulse);
     }
 }
