@@ -268,7 +268,8 @@ namespace UnityEngine
 		public static void SetTouches(params Touch[] touches) { Input.touches = touches.ToList(); }
 		public static void SetKey(KeyCode key, bool down)
 		{
-			if (down && Input.keys.Add(key)) Input.keysDown.Add(key); else if (!down) Input.keys.Remove(key);
+			if (!down) Input.keys.Remove(key);
+			else if (Input.keys.Add(key)) Input.keysDown.Add(key); // a press starts
 		}
 
 		/// <summary>Presses and releases the mouse at a GUI point over two frames, as a tap on a GUI button.</summary>
