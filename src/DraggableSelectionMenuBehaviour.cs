@@ -131,7 +131,7 @@ public class DraggableSelectionMenuBehaviour : GUIBehaviour {
 		float mgHeight = 0f;
 		
 		for(int i = 0; i < menuItems.Count; i++) {
-			MenuItemBehaviour mi = menuItems[i] as MenuItemBehaviour;
+			MenuItemBehaviour mi = menuItems[i];
 			mi.menu = this;
 			mi.indexInMenu = i;
 			
@@ -439,7 +439,7 @@ public class DraggableSelectionMenuBehaviour : GUIBehaviour {
 		
 		GUI.BeginGroup(menuGroup);
 		for(int i = 0; i < menuItems.Count; i++) {
-			MenuItemBehaviour mi = menuItems[i] as MenuItemBehaviour;
+			MenuItemBehaviour mi = menuItems[i];
 			if(CheckRectOverlap(gRect, mi.groupRect))
 				mi.Display(i == currIndex && !isTransitioning && menuItemsEnabled);
 		}

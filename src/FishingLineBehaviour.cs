@@ -60,7 +60,7 @@ public class FishingLineBehaviour : ControlBehaviour {
 	// Use this for initialization
 	void Start () {
 
-        fishingline = GetComponent<LineRenderer>() as LineRenderer;
+        fishingline = GetComponent<LineRenderer>();
 
         // All three objects start hidden so only the one chosen by forceStyle is shown after the
         // switch below.
@@ -85,7 +85,7 @@ public class FishingLineBehaviour : ControlBehaviour {
         if (currentObject != null)
         {
             // The hook's force is that of the object it carries, if any.
-            ForceImparterBehaviour force = currentObject.GetComponentInChildren<ForceImparterBehaviour>() as ForceImparterBehaviour;
+            ForceImparterBehaviour force = currentObject.GetComponentInChildren<ForceImparterBehaviour>();
             if (force != null)
                 force.StopForce();
             currentObject.SetActiveRecursively(false);

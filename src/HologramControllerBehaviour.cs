@@ -44,7 +44,7 @@ public class HologramControllerBehaviour : ControlBehaviour {
         // Indicator and hologram are created once here and reused for the life of this controller.
         indicator = (GameObject)Instantiate(hitIndicatorPrefab, Vector3.zero, Quaternion.identity);
         hologram  = (GameObject)Instantiate(hologramPrefab, Vector3.zero, Quaternion.identity);
-        hologramForce = hologram.GetComponentInChildren<ForceImparterBehaviour>() as ForceImparterBehaviour;
+        hologramForce = hologram.GetComponentInChildren<ForceImparterBehaviour>();
 
         originalScale = hologram.transform.localScale;
         // The starting force is kept here; WalkObject and TeleportObject both set the force to 50.
@@ -53,7 +53,7 @@ public class HologramControllerBehaviour : ControlBehaviour {
 	void Start () {
         // Each button is 15% of screen width; e.g. at 1000 px, width 150, teleport x is 312.5 and
         // walk x 537.5, leaving a 75 px gap.
-        float buttonWidth = 1.5f * (float)Screen.width / 10.0f;
+        float buttonWidth = 1.5f * Screen.width / 10.0f;
         teleportButtonRect = new Rect(Screen.width / 2 - buttonWidth * 1.25f, Screen.height - buttonWidth, buttonWidth, buttonWidth);
         walkButtonRect = Helper.CopyRect(teleportButtonRect);
         walkButtonRect.x += buttonWidth * 1.5f;

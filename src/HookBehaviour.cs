@@ -95,7 +95,7 @@ public class HookBehaviour : MonoBehaviour {
 
         // Runs even if the tag matched but there was no AttachableBehaviour; the indicator shows
         // attract or repulse colour of the grabbed thing.
-        ForceImparterBehaviour forceController = t.GetComponentInChildren<ForceImparterBehaviour>() as ForceImparterBehaviour;
+        ForceImparterBehaviour forceController = t.GetComponentInChildren<ForceImparterBehaviour>();
         if (forceController != null)
         {
             if (forceController.attract)

@@ -188,7 +188,7 @@ public class TrackingLostBehaviour : MonoBehaviour, ITrackableEventHandler
 	{
 		Debug.Log ("Handle Message Transition In");
 		
-		Helper.TransitionValue(gameObject, (float)-Screen.height, Screen.height * 0.5f, TRANSITION_TIME, iTween.EaseType.easeInOutSine, "UpdateDisplayPosY", "OnCaptionTransitionInCompleteDelayWorkAround");
+		Helper.TransitionValue(gameObject, -Screen.height, Screen.height * 0.5f, TRANSITION_TIME, iTween.EaseType.easeInOutSine, "UpdateDisplayPosY", "OnCaptionTransitionInCompleteDelayWorkAround");
 
 		yield return new WaitForSeconds(transitionTime);
 	}
