@@ -36,7 +36,7 @@ public class DraggableSelectionMenuBehaviour : GUIBehaviour {
 	
 	public List<MenuItemBehaviour> menuItems = new List<MenuItemBehaviour>();
 	
-	public string backSceneName = "mainMenu";
+	public string backSceneName = Registry.SCENE_MAIN_MENU;
 	public Registry.STORED_VARIABLE_TYPE storedIndexType = Registry.STORED_VARIABLE_TYPE.NONE;
 	
 	public Texture2D sliderIconTexture;

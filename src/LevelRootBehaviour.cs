@@ -44,7 +44,7 @@ public class LevelRootBehaviour : MonoBehaviour
         // scene and no more setup runs here.
         if (Camera.main == null) // we are in debug kind of stuff
         {
-            Application.LoadLevel("levelLoader");
+            Application.LoadLevel(Registry.SCENE_GAME);
             return;
         }
 	}

@@ -661,7 +661,7 @@ public class NerdBehaviour : ForceListener
     void OnCollisionEnter(Collision collision)
     {
 
-        if (collision.collider.CompareTag("Attachable") || collision.collider.CompareTag("Hook"))
+        if (collision.collider.CompareTag(Registry.TAG_ATTACHABLE) || collision.collider.CompareTag(Registry.TAG_HOOK))
         {
             if (collision.collider.rigidbody != null)
 			{

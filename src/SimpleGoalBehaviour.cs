@@ -85,7 +85,7 @@ public class SimpleGoalBehaviour : MonoBehaviour
 
     void OnTriggerEnter(Collider other)
     {
-        if (!other.gameObject.CompareTag("Nerd")) return;
+        if (!other.gameObject.CompareTag(Registry.TAG_NERD)) return;
         NerdBehaviour nb = other.GetComponent<NerdBehaviour>();
         if (nb == null) return;
         if (!NerdTypeAllowed(nb.type)) return;
@@ -114,7 +114,7 @@ public class SimpleGoalBehaviour : MonoBehaviour
     void OnTriggerExit(Collider other)
     {
 
-        if (!other.gameObject.CompareTag("Nerd")) return;
+        if (!other.gameObject.CompareTag(Registry.TAG_NERD)) return;
         NerdBehaviour nb = other.GetComponent<NerdBehaviour>();
         if (nb == null) return;
         if (nb != collectedNerd) return;
