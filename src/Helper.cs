@@ -6,9 +6,7 @@ public class Helper
 	public static Rect CopyRect(Rect source)
 	{
 		// Rect is a struct, so a plain assignment would copy too; this makes the copy explicit.
-		Rect copy = new Rect(source.x, source.y, source.width, source.height);
-		
-		return copy;
+		return new Rect(source.x, source.y, source.width, source.height);
 	}
 	
 	// calls a function with parameter after time

@@ -440,8 +440,7 @@ public class InGameGUIBehaviour : GUIBehaviour {
 		GUI.EndGroup();
 	}
 	
-	public void DisplayClock(Rect groupRect, int displayTime){
-		int time = displayTime;
+	public void DisplayClock(Rect groupRect, int time){
 		// For 125 seconds this gives minutes 2, tens 0 and ones 5. time%10 equals (time%60)%10
 		// because 60 is a multiple of 10. minutes indexes numberTextures directly, so it must stay
 		// below that list's Count.

@@ -70,20 +70,12 @@ public class LockBehaviour : SwitchBehaviour {
 
 	public void updateVisuals() {
 		if (isOn) {
-            Renderer[] rs = childrenderers;
-            int n = 0;
-            while (n < rs.Length) {
-                Renderer r = rs[n];
+            foreach (Renderer r in childrenderers) {
                 r.material = onMaterial;
-                n++;
             }
 		} else {
-            Renderer[] rs = childrenderers;
-            int n = 0;
-            while (n < rs.Length) {
-                Renderer r = rs[n];
+            foreach (Renderer r in childrenderers) {
                 r.material = offMaterial;
-                n++;
             }
 		}
 	}

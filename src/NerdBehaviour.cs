@@ -347,8 +347,7 @@ public class NerdBehaviour : ForceListener
 
 	public override void ForceImpart(ForceImparterBehaviour force)
 	{ // doesn't impart force if nerd is in goal state
-		NERD_STATE state = getCurrentState();
-        switch (state)
+        switch (getCurrentState())
         {
             case NERD_STATE.GOAL:
                 // increment chairDistracted counter and set emotion

@@ -76,8 +76,7 @@ public class TutorialSlidesBehaviour : GUIBehaviour
 		{
 			// Slide i sits i screen widths to the right inside the group, so shifting the group by
 			// one WIDTH shows the next slide.
-			Rect tempRect = new Rect(i * WIDTH, 0, WIDTH, HEIGHT);
-			tutorialSlideRects.Add(tempRect);
+			tutorialSlideRects.Add(new Rect(i * WIDTH, 0, WIDTH, HEIGHT));
 		}
 		
 		
