@@ -160,8 +160,8 @@ public class HelpBubbleBehaviour : MonoBehaviour
         finalRect = new Rect(boxRect);
 
         // The close icon is a square 3% of the screen width, placed in the box's top-right corner.
-        float i = w * 0.03f;
-        closeIconRect = new Rect(boxRect.width - i, boxRect.height * 0.05f, i, i);
+        float closeIconSize = w * 0.03f;
+        closeIconRect = new Rect(boxRect.width - closeIconSize, boxRect.height * 0.05f, closeIconSize, closeIconSize);
     }
 
     protected void DetectActivationCondition()

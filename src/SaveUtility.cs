@@ -31,9 +31,9 @@ public class SaveUtility
 	{
 		PlayerPrefs.SetInt(weekUnlockedKey, week);
 	}
-	public static void SetLevelUnlocked(int week)
+	public static void SetLevelUnlocked(int level)
 	{
-		PlayerPrefs.SetInt(levelUnlockedKey, week);
+		PlayerPrefs.SetInt(levelUnlockedKey, level);
 	}
 	
 	public static int GetStarsCollected(string levelSceneName)

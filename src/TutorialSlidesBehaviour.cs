@@ -206,7 +206,7 @@ public class TutorialSlidesBehaviour : GUIBehaviour
 		if (slideOffset < -moveTreshold && currentSlide < tutorialSlides.Count - 1)
 		{
 			// transition to this slide
-			TransitionUIElement(slideOffset, -WIDTH, transitionTime, easeIn, "UpdateSlidesPosX", "IncreaseCurrentLevel");
+			TransitionUIElement(slideOffset, -WIDTH, transitionTime, easeIn, "UpdateSlidesPosX", "IncreaseCurrentSlide");
 			
 			print("next");
 			Registry.soundManager.Play("Woosh");
@@ -214,7 +214,7 @@ public class TutorialSlidesBehaviour : GUIBehaviour
 		else if (slideOffset > moveTreshold && currentSlide > 0)
 		{
 			// transition to this slide
-			TransitionUIElement(slideOffset, WIDTH, transitionTime, easeIn, "UpdateSlidesPosX", "DecreaseCurrentLevel");
+			TransitionUIElement(slideOffset, WIDTH, transitionTime, easeIn, "UpdateSlidesPosX", "DecreaseCurrentSlide");
 			
 			print("prev");
 			Registry.soundManager.Play("Woosh");
@@ -237,7 +237,7 @@ public class TutorialSlidesBehaviour : GUIBehaviour
 	/// Completion callback named by string in TransitionUIElement; renaming breaks the tween
 	/// callback silently.
 	/// </summary>
-	public void IncreaseCurrentLevel()
+	public void IncreaseCurrentSlide()
 	{
 		EnableTouch();
 		
@@ -245,7 +245,7 @@ public class TutorialSlidesBehaviour : GUIBehaviour
 		if (currentSlide < tutorialSlides.Count - 1)
 			currentSlide ++;
 	}
-	public void DecreaseCurrentLevel()
+	public void DecreaseCurrentSlide()
 	{
 		EnableTouch();
 		
