@@ -136,7 +136,7 @@ public class TutorialManagerBehaviour : MonoBehaviour
         }
 
         // The index changes only after this wait, so during it the GUI still shows the old step.
-        yield return new WaitForSeconds(0.5f);
+        yield return new WaitForSeconds(TutorialStepBehaviour.TRANSITION_TIME);
 
         isTransitioning = false;
 
@@ -170,7 +170,7 @@ public class TutorialManagerBehaviour : MonoBehaviour
             isTransitioning = true;
         }
 
-        yield return new WaitForSeconds(.5f);
+        yield return new WaitForSeconds(TutorialStepBehaviour.TRANSITION_TIME);
 
         isTransitioning = false;
 
