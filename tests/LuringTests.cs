@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Luring nerds (issue 4): the lure buttons, the hook, force fields, the nerds and their goals.</summary>
+/// <summary>Luring nerds: the lure buttons, the hook, force fields, the nerds and their goals.</summary>
 public class LuringTests : GameTest
 {
 	static GameObject Child(Transform parent, string name, Vector3 local, Action<GameObject> set, params Type[] types)
@@ -71,7 +71,7 @@ public class LuringTests : GameTest
 	static Rect Drawn(string texture) { return Host.GUIRecord.Last(g => g.text == texture).rect; }
 	static bool Shown(string texture) { return Host.GUIRecord.Any(g => g.text == texture); }
 
-	// Job 1: the level hands on its button settings; the player switches lures with the buttons on screen
+	// The level hands on its button settings; the player switches lures with the buttons on screen
 	[Fact]
 	public void LureButtonsSwitchTheLure()
 	{
@@ -124,7 +124,7 @@ public class LuringTests : GameTest
 		Assert.Equal(2.15f, shadow.position.y, 3);
 	}
 
-	// Job 2: the hook grabs an attachable it hits and the drop button lets it go
+	// The hook grabs an attachable it hits and the drop button lets it go
 	[Fact]
 	public void HookCarriesDropsAndItsLoadStopsPushingWhenTheLureIsSwitched()
 	{
@@ -202,7 +202,7 @@ public class LuringTests : GameTest
 		for (int i = 0; i < frames; i++) { Trigger(field, nerd, "OnTriggerStay"); Frames(1); }
 	}
 
-	// Job 3: the donut draws a nerd, the paperwork drives it off, each with its emotion, animation and sound
+	// The donut draws a nerd, the paperwork drives it off, each with its emotion, animation and sound
 	[Fact]
 	public void DonutDrawsAndPaperworkRepels()
 	{
@@ -389,7 +389,7 @@ public class LuringTests : GameTest
 
 	static SimpleGoalBehaviour Desk(int i) { return Registry.goals[i]; }
 
-	// Job 4: a nerd sits at its desk and works; the donut held on it pulls it out; leaving frees the desk
+	// A nerd sits at its desk and works; the donut held on it pulls it out; leaving frees the desk
 	[Fact]
 	public void NerdWorksAtItsDeskUntilTheDonutPullsItOut()
 	{
