@@ -49,10 +49,7 @@ public static class GameScene
 	{
 		Host.RegisterScene(Registry.SCENE_GAME, BuildLevelLoader);
 		foreach (string level in Levels)
-		{
-			string name = level;
-			Host.RegisterScene(name, () => BuildLevel(name));
-		}
+			Host.RegisterScene(level, () => BuildLevel(level));
 	}
 
 	/// <summary>The level set as the level-select screen leaves it: its cards' data, the week and the level chosen.</summary>

@@ -37,7 +37,7 @@ public class MenuTests : GameTest
 
 	static DraggableSelectionMenuBehaviour Weeks()
 	{
-		return Menu("mainMenu", Registry.STORED_VARIABLE_TYPE.WEEK_INDEX, typeof(WeekLockBehaviour), Enumerable.Range(1, 3).Select(w => (MenuItemBehaviour)Obj<WeekMenuItemBehaviour>("Week" + w, c => {
+		return Menu(Registry.SCENE_MAIN_MENU, Registry.STORED_VARIABLE_TYPE.WEEK_INDEX, typeof(WeekLockBehaviour), Enumerable.Range(1, 3).Select(w => (MenuItemBehaviour)Obj<WeekMenuItemBehaviour>("Week" + w, c => {
 			c.folderTexture = Tex("week" + w); c.lockOverlay = Tex("lockOverlay"); c.lockTexture = Tex("lock");
 			c.weekSceneName = "week" + w + "LevelSelect";
 		})).ToArray());
@@ -45,7 +45,7 @@ public class MenuTests : GameTest
 
 	static DraggableSelectionMenuBehaviour Levels(int week)
 	{
-		return Menu("weekSelect", Registry.STORED_VARIABLE_TYPE.LEVEL_INDEX, typeof(LevelLockBehaviour), Enumerable.Range(1, 3).Select(l => (MenuItemBehaviour)Obj<LevelMenuItemBehaviour>("Level" + l, c => {
+		return Menu(Registry.SCENE_WEEK_SELECT, Registry.STORED_VARIABLE_TYPE.LEVEL_INDEX, typeof(LevelLockBehaviour), Enumerable.Range(1, 3).Select(l => (MenuItemBehaviour)Obj<LevelMenuItemBehaviour>("Level" + l, c => {
 			c.bgTexture = Tex("card"); c.emptyStarTexture = Tex("starEmpty"); c.filledStarTexture = Tex("starFull"); c.previewImageTexture = Tex("preview" + l);
 			c.lockOverlay = Tex("lockOverlay"); c.lockTexture = Tex("lock");
 			c.title = "Level " + l; c.description = "About level " + l; c.levelSceneName = "week" + week + "Level" + l;
@@ -98,8 +98,8 @@ public class MenuTests : GameTest
 		SaveUtility.SetWeekUnlocked(1);
 		Registry.selectedLevelIndex = 2;
 		Host.RegisterScene("week2LevelSelect", () => Levels(2));
-		Host.RegisterScene("weekSelect", () => Weeks());
-		Application.LoadLevel("weekSelect");
+		Host.RegisterScene(Registry.SCENE_WEEK_SELECT, () => Weeks());
+		Application.LoadLevel(Registry.SCENE_WEEK_SELECT);
 		Frames(2);
 		Assert.Null(Shown("week1"));
 		Assert.Equal(768f, Shown("back").rect.y);
@@ -127,7 +127,7 @@ public class MenuTests : GameTest
 	{
 		Launch();
 		Application.isEditor = true;
-		Open("weekSelect", () => Weeks());
+		Open(Registry.SCENE_WEEK_SELECT, () => Weeks());
 		Drag(600, 580, 640); // too short
 		Frames(20);
 		Assert.Equal(204.8f, X("week1"), 1);
@@ -145,7 +145,7 @@ public class MenuTests : GameTest
 		Assert.Equal(204.8f, X("week3"), 1);
 		Tap(512, 384);
 		Frames(45);
-		Assert.Equal("weekSelect", Application.loadedLevelName);
+		Assert.Equal(Registry.SCENE_WEEK_SELECT, Application.loadedLevelName);
 	}
 
 	[Fact]
@@ -155,7 +155,7 @@ public class MenuTests : GameTest
 		SaveUtility.SetWeekUnlocked(2);
 		Registry.selectedWeekIndex = 1;
 		Registry.weekCompleted = true;
-		Open("weekSelect", () => Weeks());
+		Open(Registry.SCENE_WEEK_SELECT, () => Weeks());
 		Frames(60);
 		Assert.Equal("week3LevelSelect", Application.loadedLevelName);
 		Assert.Equal(2, Registry.selectedWeekIndex);
@@ -185,7 +185,7 @@ public class MenuTests : GameTest
 		Assert.Equal(204.8f + 716.8f * 0.07f, X("preview3"), 1);
 		Tap(512, 384);
 		Frames(45);
-		Assert.Equal("levelLoader", Application.loadedLevelName);
+		Assert.Equal(Registry.SCENE_GAME, Application.loadedLevelName);
 		Assert.Equal(2, Registry.selectedLevelIndex);
 		Assert.Equal("week2Level3", Registry.levelSceneNameToBeLoaded);
 		Assert.Equal("week2Level3", Registry.GetCurrentLevelName());
@@ -217,14 +217,14 @@ public class MenuTests : GameTest
 		Assert.Equal("levels", Application.loadedLevelName);
 		Tap(76.8f, 720); // back
 		Frames(45);
-		Assert.Equal("weekSelect", Application.loadedLevelName);
+		Assert.Equal(Registry.SCENE_WEEK_SELECT, Application.loadedLevelName);
 	}
 
 	[Fact]
 	public void ShopCardsShowTheirItemAndATapShowsThePurchaseConfirmation()
 	{
 		Launch();
-		Open("shopSelect", () => Menu("mainMenu", Registry.STORED_VARIABLE_TYPE.NONE, null, new[] { "Gloves", "Hat" }.Select(n => (MenuItemBehaviour)Obj<ShopMenuItemBehaviour>(n, c => {
+		Open(Registry.SCENE_SHOP, () => Menu(Registry.SCENE_MAIN_MENU, Registry.STORED_VARIABLE_TYPE.NONE, null, new[] { "Gloves", "Hat" }.Select(n => (MenuItemBehaviour)Obj<ShopMenuItemBehaviour>(n, c => {
 			c.itemName = n; c.description = "Wear " + n; c.itemImageTexture = Tex(n + "Picture"); c.bgTexture = Tex("card");
 			c.confirmationBg = Tex("confirmBg"); c.purchaseTexture = Tex("purchase"); c.cancelTexture = Tex("cancel");
 		})).ToArray()));
@@ -236,15 +236,15 @@ public class MenuTests : GameTest
 		Assert.Equal("Button", Shown("purchase").kind);
 		Assert.Equal("Button", Shown("cancel").kind);
 		Frames(45);
-		Assert.Equal("shopSelect", Application.loadedLevelName);
+		Assert.Equal(Registry.SCENE_SHOP, Application.loadedLevelName);
 	}
 
 	[Fact]
 	public void TutorialSlidesFlyInPageOnAndPlayLoadsWeekSelection()
 	{
 		Launch();
-		Host.RegisterScene("tutorialSlides", () => Slides());
-		Application.LoadLevel("tutorialSlides");
+		Host.RegisterScene(Registry.SCENE_TUTORIAL_SLIDES, () => Slides());
+		Application.LoadLevel(Registry.SCENE_TUTORIAL_SLIDES);
 		Frames(2);
 		Assert.Equal(1024f, X("slide1"));
 		Frames(43);
@@ -258,7 +258,7 @@ public class MenuTests : GameTest
 		}
 		Tap(512, 430);
 		Frames(40);
-		Assert.Equal("weekSelect", Application.loadedLevelName);
+		Assert.Equal(Registry.SCENE_WEEK_SELECT, Application.loadedLevelName);
 	}
 
 	[Fact]
@@ -266,7 +266,7 @@ public class MenuTests : GameTest
 	{
 		Launch();
 		Application.isEditor = true;
-		Open("tutorialSlides", () => Slides());
+		Open(Registry.SCENE_TUTORIAL_SLIDES, () => Slides());
 		Drag(300, 700, 300);
 		Frames(20);
 		Assert.Equal(0f, X("slide1"), 1);
@@ -298,23 +298,23 @@ public class MenuTests : GameTest
 		Assert.Equal(0f, X("slide1"), 1);
 		Tap(76.8f, 720);
 		Frames(40);
-		Assert.Equal("mainMenu", Application.loadedLevelName);
+		Assert.Equal(Registry.SCENE_MAIN_MENU, Application.loadedLevelName);
 	}
 
 	[Fact]
 	public void OptionsEnableDataCollectionGoesThroughTheConsentFormAndBack()
 	{
 		Launch();
-		Host.RegisterScene("consentForm", () => Obj<ConsentFormBehaviour>("Consent", c => c.skin = GameScene.Skin()));
-		Open("options", () => Options());
+		Host.RegisterScene(Registry.SCENE_CONSENT_FORM, () => Obj<ConsentFormBehaviour>("Consent", c => c.skin = GameScene.Skin()));
+		Open(Registry.SCENE_OPTIONS, () => Options());
 		Assert.True(Playtomic.Log.Frozen);
 		Assert.NotNull(Shown("Enable Data Collection"));
 		Tap(512, 550);
 		Frames(20);
-		Assert.Equal("consentForm", Application.loadedLevelName);
+		Assert.Equal(Registry.SCENE_CONSENT_FORM, Application.loadedLevelName);
 		Tap(380, 550); // Agree
 		Frames(45);
-		Assert.Equal("options", Application.loadedLevelName);
+		Assert.Equal(Registry.SCENE_OPTIONS, Application.loadedLevelName);
 		Assert.True(SaveUtility.GetAllowDataCollectionSetting());
 		Assert.False(Playtomic.Log.Frozen);
 		Assert.Contains(Playtomic.Log.Sent, e => e.kind == "View");
@@ -326,7 +326,7 @@ public class MenuTests : GameTest
 	{
 		Launch();
 		Application.isEditor = true;
-		Open("options", () => Options());
+		Open(Registry.SCENE_OPTIONS, () => Options());
 		AudioSource music = Registry.soundManager.PlayMusic("LevelSelect");
 		Tap(524, 150);
 		Assert.Equal(0.247f, SaveUtility.GetMusicVolume(), 3);
@@ -348,7 +348,7 @@ public class MenuTests : GameTest
 		SaveUtility.SaveAllowDataCollectionSetting(true);
 		SaveUtility.SaveFirstTimePlaying(false);
 		SaveUtility.SaveStarsCollected("week1Level1", 3);
-		Open("options", () => Options());
+		Open(Registry.SCENE_OPTIONS, () => Options());
 		Tap(588, 300);
 		Assert.Single(SFXBehaviour.sounds);
 		Frames(20);
@@ -364,7 +364,7 @@ public class MenuTests : GameTest
 		Frames(20);
 		Assert.Equal(1f, SaveUtility.GetMusicVolume());
 		Assert.Equal(0.497f, SaveUtility.GetSFXVolume(), 3);
-		Assert.Equal("options", Application.loadedLevelName);
+		Assert.Equal(Registry.SCENE_OPTIONS, Application.loadedLevelName);
 		Tap(614, 440); // cancel
 		Frames(20);
 		Assert.Null(Shown("confirmBg"));
@@ -394,6 +394,6 @@ public class MenuTests : GameTest
 		Assert.Equal("Survey", Playtomic.Log.Queue.Last().group);
 		Tap(76.8f, 720);
 		Frames(20);
-		Assert.Equal("mainMenu", Application.loadedLevelName);
+		Assert.Equal(Registry.SCENE_MAIN_MENU, Application.loadedLevelName);
 	}
 }

@@ -44,22 +44,22 @@ public class TrackingAndTutorialTests : GameTest
 	static void Level()
 	{
 		root = Obj("LevelRoot", null, typeof(LevelRootBehaviour)).GetComponent<LevelRootBehaviour>();
-		root.tag = "LevelRoot";
+		root.tag = Registry.TAG_LEVEL_ROOT;
 		Obj("targetImage", root.gameObject, typeof(MeshRenderer));
 		if (fill != null) fill(root.gameObject);
 		Wake();
 	}
 
 	/// <summary>Opens the game scene as the game does, loading a level (built by the given filler) and running until it has started.</summary>
-	static void Play(Action<GameObject> level, params string[] levels)
+	static void Play(Action<GameObject> filler, params string[] levels)
 	{
-		fill = level;
-		Host.RegisterScene("levelLoader", Game);
+		fill = filler;
+		Host.RegisterScene(Registry.SCENE_GAME, Game);
 		Host.RegisterScene("level1", Level);
 		Host.RegisterScene("level2", () => { fill = null; Level(); });
 		Registry.levelSceneNameToBeLoaded = "level1";
 		if (levels.Length > 0) Registry.currentLevelSet = levels.Select(n => new LevelMenuItemData { levelSceneName = n, numStars = 0 }).ToList();
-		Application.LoadLevel("levelLoader");
+		Application.LoadLevel(Registry.SCENE_GAME);
 		Frames(2);
 		Registry.trackable.OnTrackerUpdate(TrackableBehaviour.Status.TRACKED);
 		for (int i = 0; i < 200 && !Registry.levelLoader.loadComplete; i++) Frames(1);
@@ -205,9 +205,9 @@ public class TrackingAndTutorialTests : GameTest
 		HelpBubbleBehaviour attach = null, enter = null, nerd = null;
 		GameObject thing = null, n1 = null, n2 = null;
 		Play(r => {
-			thing = Thing(r, "Thing", "Attachable");
-			n1 = Thing(r, "N1", "Nerd");
-			n2 = Thing(r, "N2", "Nerd");
+			thing = Thing(r, "Thing", Registry.TAG_ATTACHABLE);
+			n1 = Thing(r, "N1", Registry.TAG_NERD);
+			n2 = Thing(r, "N2", Registry.TAG_NERD);
 			attach = Bubble(r, "Grab", 0, HelpBubbleBehaviour.CONDITION.HOOK_ATTACH_TARGET, HelpBubbleBehaviour.CONDITION.HOOK_DETACH_TARGET);
 			attach.conditionTarget = thing;
 			enter = Bubble(r, "Enter", 0, HelpBubbleBehaviour.CONDITION.HOOK_ENTER_TRIGGER, HelpBubbleBehaviour.CONDITION.NONE);
@@ -261,7 +261,7 @@ public class TrackingAndTutorialTests : GameTest
 			return v.gameObject;
 		};
 		Play(r => {
-			n = Thing(r, "Nerd", "Nerd");
+			n = Thing(r, "Nerd", Registry.TAG_NERD);
 			x = Bubble(r, "X", 0, HelpBubbleBehaviour.CONDITION.NONE, HelpBubbleBehaviour.CONDITION.NONE);
 			y = Bubble(r, "Y", 0, HelpBubbleBehaviour.CONDITION.NONE, HelpBubbleBehaviour.CONDITION.NONE);
 			x.minDisplayTime = y.minDisplayTime = 0;

@@ -53,8 +53,7 @@ namespace UnityEngine
 			Time.realtimeSinceStartup += dt;
 			Input.BeginFrame();
 
-			List<MonoBehaviour> live = Behaviours();
-			foreach (MonoBehaviour b in live)
+			foreach (MonoBehaviour b in Behaviours())
 				if (!b.started && Runs(b))
 				{
 					b.started = true;
