@@ -923,12 +923,12 @@ public class InGameGUIBehaviour : GUIBehaviour {
 		//its not, so increments levels
 		else {
 			
-			int lastCompletedLevel = Registry.levelLoader.currentLevel + 1;
+			int nextLevel = Registry.levelLoader.currentLevel + 1;
 			int savedLevel = SaveUtility.GetLevelUnlocked();
-			if (Registry.selectedWeekIndex >= SaveUtility.GetWeekUnlocked() && lastCompletedLevel > savedLevel) {
+			if (Registry.selectedWeekIndex >= SaveUtility.GetWeekUnlocked() && nextLevel > savedLevel) {
 				
 				//Sets level unlocked to player progress
-				SaveUtility.SetLevelUnlocked(lastCompletedLevel);
+				SaveUtility.SetLevelUnlocked(nextLevel);
 			}
 		}
 	}

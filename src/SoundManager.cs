@@ -273,9 +273,9 @@ public class SoundManager : MonoBehaviour {
     }
 
     public void StopSounds() {
-        foreach (SFXBehaviour go in SFXBehaviour.sounds) {
-            go.GetComponent<AudioSource>().Stop();
-            Destroy(go.gameObject);
+        foreach (SFXBehaviour sound in SFXBehaviour.sounds) {
+            sound.GetComponent<AudioSource>().Stop();
+            Destroy(sound.gameObject);
         }
     }
 

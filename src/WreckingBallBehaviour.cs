@@ -10,23 +10,23 @@ public class WreckingBallBehaviour : MonoBehaviour
 
     public void OnCollisionEnter(Collision c)
     {
-        float hitForce = 0f;
+        float hitSpeedSq = 0f;
 
         // Needs a parent; with no parent this line fails.
         if (transform.parent.rigidbody == null)
         {
-            hitForce = rigidbody.velocity.sqrMagnitude;
+            hitSpeedSq = rigidbody.velocity.sqrMagnitude;
         }
         else
         {
-            hitForce = transform.parent.rigidbody.velocity.sqrMagnitude;
+            hitSpeedSq = transform.parent.rigidbody.velocity.sqrMagnitude;
         }
         
-        print("hit something! VelMagSqr: " + hitForce);
+        print("hit something! VelMagSqr: " + hitSpeedSq);
 
         // Squared speeds are compared so no square root is needed. With a threshold of 5, a speed
         // of 5 or more breaks the object.
-        if (c.gameObject.CompareTag(Registry.TAG_BREAKABLE) && hitForce >= (breakThreshold * breakThreshold))
+        if (c.gameObject.CompareTag(Registry.TAG_BREAKABLE) && hitSpeedSq >= (breakThreshold * breakThreshold))
         {
             print("breaking something!");
             BreakableBehaviour bb = c.gameObject.GetComponent<BreakableBehaviour>();
